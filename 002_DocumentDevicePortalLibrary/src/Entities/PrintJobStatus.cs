@@ -1,0 +1,14 @@
+namespace DocumentDevicePortalLibrary.Entities
+{
+    /// <summary>
+    /// Coarse job status; PrintJobStatusDetail gives the finer states.
+    /// </summary>
+    public enum PrintJobStatus
+    {
+        NONE = 0, // Unknown Status
+        SUCCEEDED = 1, // Succeeded
+        ERROR = 2,
+        PENDING = 3, // Not Start Processing
+        PROCESSING = 4, // Processing Now
+    }
+}

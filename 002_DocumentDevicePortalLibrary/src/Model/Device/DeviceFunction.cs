@@ -1,0 +1,7 @@
+namespace DocumentDevicePortalLibrary.Model.Device
+{
+    /// <summary>
+    /// MFP is listed apart from SCAN and PRINTER; NONE means no function.
+    /// </summary>
+    public enum DeviceFunction { SCAN, PRINTER, MFP,NONE }
+}
