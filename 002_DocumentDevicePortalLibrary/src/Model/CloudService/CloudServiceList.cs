@@ -1,7 +1,4 @@
 using DocumentDevicePortalLibrary.Common;
-using DocumentDevicePortalLibrary.Common.Constants;
-using DocumentDevicePortalLibrary.Common.ProjectAdapter;
-using DocumentDevicePortalLibrary.Model.Settings;
 using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;

@@ -5,6 +5,8 @@ using DocumentDevicePortalLibrary.Common;
 
 namespace DocumentDevicePortalLibrary.ViewModel.CloudService
 {
+    using CloudAccess = DocumentDevicePortalLibrary.Model.CloudService.CloudAccess;
+
     /// <summary>
     /// Holds the state for browsing folders on one cloud service and builds the path shown for the
     /// folder being viewed.

@@ -7,6 +7,8 @@ using DocumentDevicePortalLibrary.Model.PullScan;
 
 namespace DocumentDevicePortalLibrary.ViewModel.PullScan
 {
+    using CloudAccess = DocumentDevicePortalLibrary.Model.CloudService.CloudAccess;
+
     /// <summary>
     /// Holds the state of one pull-scan session: progress, scanned images, settings and the save
     /// and edit options.
