@@ -16,5 +16,19 @@ namespace DocumentDevicePortalLibrary.Entities
         PublicSavedJobReception = 8,
         PrivateSavedJobReception = 9,
         PersonalReception = 10,
+
+        // Names the application uses; the unknown kinds share UnknownJob.
+        Unknown = UnknownJob,
+        INVALID = UnknownJob,
+        none = UnknownJob,
+        Scan = 11,
+        scan = Scan,
+        Copy = 12,
+        Proof = 13,
+        SetDelayPrint = 14,
+        SaveAsFile = 15,
+        SaveAsFileForceHold = 16,
+        SaveForRetrieve = 17,
+        AccessStoredFile = 18,
     }
 }

@@ -7,5 +7,6 @@ namespace DocumentDevicePortalLibrary.Entities
     {
         NONE = 0, // nothing
         NEEDCHECK = 1, // need to checked
+        IN_USED = NEEDCHECK,
     }
 }

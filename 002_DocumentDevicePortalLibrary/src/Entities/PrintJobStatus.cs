@@ -10,5 +10,14 @@ namespace DocumentDevicePortalLibrary.Entities
         ERROR = 2,
         PENDING = 3, // Not Start Processing
         PROCESSING = 4, // Processing Now
+
+        // Names the application uses for the same states.
+        STATUS_ERROR = ERROR,
+        STATUS_QUEUED = PENDING,
+        STATUS_INPROGRESS = PROCESSING,
+        STATUS_PROCESSING = SUCCEEDED,
+        Queueing = PENDING,
+        Printing = PROCESSING,
+        Processing = SUCCEEDED,
     }
 }

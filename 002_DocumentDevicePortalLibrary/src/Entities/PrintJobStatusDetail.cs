@@ -16,5 +16,32 @@ namespace DocumentDevicePortalLibrary.Entities
         WAITING = 6, // Waiting
         PENDING = 7, // Not Start Processing
         CANCELING = 8, // キャンセル中
+
+        // Names the application uses; a name meaning an existing state has that state's value.
+        UNKNOWN = UNKOWN,
+        unknown = UNKOWN,
+        Unknown = UNKOWN,
+        executing = PROCESSING,
+        Processing = PROCESSING,
+        Printing = PROCESSING,
+        success = SUCCEEDED,
+        Completed = SUCCEEDED,
+        Finish = SUCCEEDED,
+        cancelled = FORCEDEND,
+        Cancelled = FORCEDEND,
+        alertstop = ERROR,
+        Aborted = ERROR,
+        Queued = WAITING,
+        held = PENDING,
+        Deleting = CANCELING,
+        uploading = 9,
+        stopping = 10,
+        interrupted = 11,
+        ProcessingAttentionNeeded = 12,
+        Paused = 13,
+        PausedAttentionNeeded = 14,
+        Terminating = 15,
+        Received = 16,
+        PrintSuspending = 17,
     }
 }

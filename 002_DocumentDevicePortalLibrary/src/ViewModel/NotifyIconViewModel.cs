@@ -42,7 +42,7 @@ namespace DocumentDevicePortalLibrary.ViewModel
             {
                 openAppMenuItemText = value;
 
-                OnPropertyChanged("OpenMenuItemHeaderText");
+                OnPropertyChanged("OpenAppMenuItemText");
             }
         }
 

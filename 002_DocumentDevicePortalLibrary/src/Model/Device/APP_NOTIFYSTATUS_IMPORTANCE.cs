@@ -13,7 +13,9 @@ namespace DocumentDevicePortalLibrary.Model.Device
         /// Important B state (Not displayed to the user)
         /// </summary>
         , IMPORTANCE_BC ,
-        NONE
+        NONE,
+        FALSE = IMPORTANCE_A,
+        TRUE = IMPORTANCE_BC
 
     }
 }

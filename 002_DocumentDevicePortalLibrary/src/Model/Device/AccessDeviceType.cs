@@ -8,6 +8,17 @@ namespace DocumentDevicePortalLibrary.Model.Device
         /// </summary>
         CYDANIX = 1,
         FX,
-        Unknown = 0
+        Unknown = 0,
+
+        // Names the application uses: NbDevice and OBDevice are the native numbers 1 and 2.
+        NbDevice = CYDANIX,
+        cydanix = CYDANIX,
+        MIB = CYDANIX,
+        NetworkDevice = CYDANIX,
+        OBDevice = FX,
+        NetworkDeviceIpv4 = FX,
+        NONE = Unknown,
+        USB = 3,
+        SQ02 = 4
     }
 }

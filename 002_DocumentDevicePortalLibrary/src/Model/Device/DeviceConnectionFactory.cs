@@ -8,9 +8,9 @@ namespace DocumentDevicePortalLibrary.Model.Device
             if (printManager == null)
                 return null;
 
-            // Unknown and IPv6 ports both use the network connection; any other type apart from
+            // IPv4 and IPv6 ports both use the network connection; any other type apart from
             // USB gives null.
-            if (portType == PortType.Unknown || portType == PortType.IPv6)
+            if (portType == PortType.IPv4 || portType == PortType.IPv6)
             {
                 return printManager.Connection_Net;
             }

@@ -7,6 +7,15 @@ namespace DocumentDevicePortalLibrary.Model.Device
         /// </summary>
         OK = 0,
         NOSUPPORT = 1,
-        FAIL = 2
+        FAIL = 2,
+
+        // Names the application uses: every success is OK and every error is FAIL.
+        Success = OK,
+        SUCCESSFUL = OK,
+        Argument_Null = FAIL,
+        Error_MIB = FAIL,
+        Errors = FAIL,
+        NOK_CONNECTION = FAIL,
+        ERROR_INVALID_IDENTIFICATIONINFORMATION = FAIL
     }
 }

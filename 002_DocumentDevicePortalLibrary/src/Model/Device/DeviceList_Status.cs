@@ -6,6 +6,10 @@ namespace DocumentDevicePortalLibrary.Model.Device
     public enum DeviceList_Status
     {
         OnUpdating,
-        AfterUpdating
+        AfterUpdating,
+        INIT,
+        PROGRESS = OnUpdating,
+        Active = AfterUpdating,
+        End = AfterUpdating
     }
 }

@@ -124,7 +124,13 @@ namespace DocumentDevicePortalLibrary.Model.Device
             IMPORTANCE_A = 0,
             IMPORTANCE_BC,
             PRINTJOB,
-            NONE
+            NONE,
+            BAD = IMPORTANCE_A,
+            WARNING = IMPORTANCE_BC,
+            CheckImpNotice = IMPORTANCE_A,
+            UpdateImpNotice = IMPORTANCE_BC,
+            CheckMntTimer = PRINTJOB,
+            NOTIFY_SNMPERROR = NONE
         }
     }
 }

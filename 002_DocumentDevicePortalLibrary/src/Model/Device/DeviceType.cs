@@ -20,6 +20,21 @@ namespace DocumentDevicePortalLibrary.Model.Device
         FAX = 8,
         ARTEXFAX = 9,
         MMD2 = 10,
-        None=11
+        None=11,
+
+        // Names the application uses; a name meaning an existing type has its value.
+        PCL6 = PCL,
+        PostScript = PS,
+        Scanner = Scan,
+        MFP_SCAN = Scan,
+        WSDScanner = WSDScan,
+        Fax = FAX,
+        MultiModel = MMD2,
+        NONE = None,
+        WS = 12,
+        PC_FAX = 13,
+        PRINT = 14,
+        FaxTransmission = 15,
+        Application = 16
     }
 }

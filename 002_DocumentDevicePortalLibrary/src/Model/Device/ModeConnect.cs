@@ -16,7 +16,15 @@ namespace DocumentDevicePortalLibrary.Model.Device
         IPv4,
         IPv6,
         USB,
-        NONE
+        NONE,
+
+        // Names the application uses for the same kinds.
+        TCP = IPv4,
+        IPV6 = IPv6,
+        URF = USB,
+        OTHER = NONE,
+        UNKNOWN = NONE,
+        LocalPort = NONE
     }
 
 }

@@ -64,6 +64,8 @@ namespace DocumentDevicePortalLibrary.Model.Device
         /// <summary>
         /// Http status proxy authentication required
         /// </summary>
-        PROXY_AUTHENTICATION_REQUIRED
+        PROXY_AUTHENTICATION_REQUIRED,
+        OK = SUCCESSFULLY,
+        PROXY_AUTHO_FAIL = PROXY_AUTHENTICATION_REQUIRED
     }
 }

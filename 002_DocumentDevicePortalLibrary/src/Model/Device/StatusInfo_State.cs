@@ -8,6 +8,7 @@ namespace DocumentDevicePortalLibrary.Model.Device
         /// </summary>
         BeforeUpdating,
         OnUpdatingByManual,
-        AfterUpdating
+        AfterUpdating,
+        UPDATING = OnUpdatingByManual
     }
 }
