@@ -1,11 +1,12 @@
 // Stand-in for Hardcodet.NotifyIcon.Wpf's TaskbarIcon (not served by NuGet here). The icon in the
 // taskbar's notification area is a Windows shell feature and is not rebuilt: the element holds its
-// icon, tooltip and context menu for it. A balloon tip is shown as a small popup in the lower right
-// corner of the work area; clicking it raises TrayBalloonTipClicked.
+// icon, tooltip, double-click command and context menu for it. A balloon tip is shown as a small
+// popup in the lower right corner of the work area; clicking it raises TrayBalloonTipClicked.
 using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 
@@ -35,6 +36,9 @@ namespace Hardcodet.Wpf.TaskbarNotification
         public static readonly DependencyProperty ToolTipTextProperty = DependencyProperty.Register(
             nameof(ToolTipText), typeof(string), typeof(TaskbarIcon), new PropertyMetadata(string.Empty));
 
+        public static readonly DependencyProperty DoubleClickCommandProperty = DependencyProperty.Register(
+            nameof(DoubleClickCommand), typeof(ICommand), typeof(TaskbarIcon), new PropertyMetadata(null));
+
         public static readonly RoutedEvent TrayBalloonTipClickedEvent = EventManager.RegisterRoutedEvent(
             nameof(TrayBalloonTipClicked), RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(TaskbarIcon));
 
@@ -54,6 +58,15 @@ namespace Hardcodet.Wpf.TaskbarNotification
         {
             get { return (string)GetValue(ToolTipTextProperty); }
             set { SetValue(ToolTipTextProperty, value); }
+        }
+
+        /// <summary>
+        /// The command run when the user double-clicks the icon in the notification area.
+        /// </summary>
+        public ICommand DoubleClickCommand
+        {
+            get { return (ICommand)GetValue(DoubleClickCommandProperty); }
+            set { SetValue(DoubleClickCommandProperty, value); }
         }
 
         /// <summary>

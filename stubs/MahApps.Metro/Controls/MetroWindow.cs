@@ -4,6 +4,7 @@
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Documents;
+using System.Windows.Input;
 using MahApps.Metro.Controls.Dialogs;
 
 namespace MahApps.Metro.Controls
@@ -13,6 +14,20 @@ namespace MahApps.Metro.Controls
     /// </summary>
     public class MetroWindow : Window
     {
+        #region Close command
+
+        /// <summary>
+        /// The close button that a window template draws sends SystemCommands.CloseWindowCommand;
+        /// the window closes itself on it, as MahApps' own window buttons do.
+        /// </summary>
+        static MetroWindow()
+        {
+            CommandManager.RegisterClassCommandBinding(typeof(MetroWindow), new CommandBinding(SystemCommands.CloseWindowCommand,
+                (sender, e) => ((Window)sender).Close()));
+        }
+
+        #endregion
+
         #region Dependency properties
 
         public static readonly DependencyProperty IsCloseButtonEnabledProperty = DependencyProperty.Register(

@@ -97,7 +97,7 @@ namespace PrintScanHub.View.UserControls
         }
 
         /// <summary>
-        /// Runs on each PrintJobs binding update. It shows or hides the cancel button, refreshes
+        /// Runs on each JobList binding update. It shows or hides the cancel button, refreshes
         /// the job OIDs when the list grows, and keeps the selected job.
         /// </summary>
         private void JobList_Updated(object sender, DataTransferEventArgs e)
