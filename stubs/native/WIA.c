@@ -2,7 +2,9 @@
  * Stand-in for WIA.dll, the vendor scanner host that 004_PrintScanHub/src/Common/NativeMethods.cs
  * imports (Cdecl), together with the scanners it drives. It lists, reads and scans the simulated
  * scanners described in the plain file that the environment variable WIA_SCANNERS names (none set:
- * no scanners). The file is read anew by each call that looks a scanner up.
+ * no scanners). The file is read anew by each call that looks a scanner up. The variable is read
+ * with getenv: from .NET on Linux set it with libc's setenv (Environment.SetEnvironmentVariable
+ * does not reach the native environment) or before the process starts.
  *
  * The file: a line "[scanner]" starts a scanner; then lines "Key=Value" (keys match in any case;
  * lines starting with '#' are comments):
@@ -27,8 +29,9 @@
  * lXextent x lYextent pixels at lXres/lYres dpi (lColor 2 grayscale, 4 black and white), written as
  * "Page<n>.png" (the first free n) into OutPutPath; the image path callback gets its path, the
  * error-code callback 120 before each next page and 100 when done, or 110 (stop) instead of the
- * next page once StopScanning_V2(true) was called (e.g. from a callback). Codes it sends: 0 connected (SCANERRORCODE.WIA), 1 general
- * error, 3 paper empty (feeder empty), 21 no such device, 100 done, 110 stopped, 120 next page.
+ * next page once StopScanning_V2(true) was called (e.g. from a callback). Codes it sends:
+ * 0 connected (SCANERRORCODE.WIA), 1 general error, 3 paper empty (feeder empty), 21 no such device,
+ * 100 done, 110 stopped, 120 next page.
  *
  * Marshalling as NativeMethods declares it: CharSet.Auto strings and StringBuilders are UTF-8 here
  * (.NET on Linux), CharSet.Unicode and LPWStr ones UTF-16 (uint16_t); bool is a 4-byte BOOL.
