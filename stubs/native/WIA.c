@@ -1,10 +1,10 @@
 /*
  * Stand-in for WIA.dll, the vendor scanner host that 004_PrintScanHub/src/Common/NativeMethods.cs
  * imports (Cdecl), together with the scanners it drives. It lists, reads and scans the simulated
- * scanners described in the plain file that the environment variable WIA_SCANNERS names (none set:
- * no scanners). The file is read anew by each call that looks a scanner up. The variable is read
- * with getenv: from .NET on Linux set it with libc's setenv (Environment.SetEnvironmentVariable
- * does not reach the native environment) or before the process starts.
+ * scanners described in the plain file that the environment variable WIA_SCANNERS names, else in
+ * Data/Scanners.txt beside this library (no such file: no scanners). The file is read anew by each
+ * call that looks a scanner up. The variable is read with getenv: set it before the process starts
+ * (Environment.SetEnvironmentVariable of .NET on Linux does not reach the native environment).
  *
  * The file: a line "[scanner]" starts a scanner; then lines "Key=Value" (keys match in any case;
  * lines starting with '#' are comments):
@@ -38,6 +38,7 @@
  * WIAScanData is passed by reference with the layout of struct wia_scan_data below
  * (LayoutKind.Sequential, CharSet.Unicode).
  */
+#include "standin.h"
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -170,21 +171,28 @@ static void send_code(int code)
     }
 }
 
-/* Reads the file that WIA_SCANNERS names into s_scanners; 0 when it names a file that cannot be read. */
+/*
+ * Reads the file that WIA_SCANNERS names, else Data/Scanners.txt beside this library, into
+ * s_scanners; 0 when WIA_SCANNERS names a file that cannot be read.
+ */
 static int load(void)
 {
     const char *name = getenv("WIA_SCANNERS");
+    char fallback[4096];
+    int named = name && *name;
     free(s_text);
     s_text = NULL;
     s_count = 0;
-    if (!name || !*name)
+    if (!named)
     {
-        return 1;
+        standin_dir("WIA_SCANNERS", fallback, sizeof fallback - 16);
+        strcat(fallback, "/Scanners.txt");
+        name = fallback;
     }
     FILE *file = fopen(name, "rb");
     if (!file)
     {
-        return 0;
+        return !named;
     }
     fseek(file, 0, SEEK_END);
     long size = ftell(file);

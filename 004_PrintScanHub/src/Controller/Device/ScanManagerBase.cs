@@ -1,5 +1,5 @@
 using DocumentDevicePortalLibrary.Entities;
-using DocumentDevicePortalLibrary.Models;
+using DocumentDevicePortalLibrary.Common;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

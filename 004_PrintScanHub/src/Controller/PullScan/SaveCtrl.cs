@@ -17,6 +17,8 @@ using System.Threading.Tasks;
 
 namespace PrintScanHub.Controller.PullScan
 {
+    using CloudAccess = DocumentDevicePortalLibrary.Model.CloudService.CloudAccess;
+
     public class SaveCtrl : IDisposable
     {
         #region Members

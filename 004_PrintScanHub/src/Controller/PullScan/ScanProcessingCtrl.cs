@@ -3,10 +3,8 @@ using PrintScanHub.Controller.DataObject;
 using static PrintScanHub.Common.NativeMethods;
 using PrintScanHub.Common;
 using System.IO;
-using PrintScanHub.Model;
 using DocumentDevicePortalLibrary.Entities;
 using DocumentDevicePortalLibrary.Common;
-using PrintScanHub.Model.Settings;
 using DocumentDevicePortalLibrary.Model.PullScan;
 using System.Runtime.ExceptionServices;
 

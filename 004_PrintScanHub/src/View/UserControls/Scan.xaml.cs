@@ -12,21 +12,16 @@ using System.Windows.Input;
 using Control = System.Windows.Controls.Control;
 using MessageBox = System.Windows.MessageBox;
 using Visibility = System.Windows.Visibility;
-using Enum = DocumentDevicePortalLibrary.Common.Enum;
 using DocumentDevicePortalLibrary.Common;
-using DocumentDevicePortalLibrary.Common.Cache;
-using DocumentDevicePortalLibrary.Common.WiaMethodHelper;
 using DocumentDevicePortalLibrary.Entities;
 using DocumentDevicePortalLibrary.Model.PullScan;
 using DocumentDevicePortalLibrary.Model.CloudService;
 using DocumentDevicePortalLibrary.ViewModel.PullScan;
 using PrintScanHub.Common;
 using PrintScanHub.Controller.CloudAccess;
-using PrintScanHub.Controller.Common;
 using PrintScanHub.Controller.DataObject;
 using PrintScanHub.Controller.PullScan;
 using PrintScanHub.Controller.PullScan.Crop;
-using PrintScanHub.Controller.WIA;
 using PrintScanHub.Properties;
 using Media = System.Windows.Media;
 using System.Drawing;
@@ -35,12 +30,9 @@ using Forms = System.Windows.Forms;
 using System.Runtime.ExceptionServices;
 using System.Windows.Media.Imaging;
 using Point = System.Windows.Point;
-using PrintScanHub.Controller.Printer;
-using PrintScanHub.Module;
 using System.Net.NetworkInformation;
 using System.Threading;
 using MahApps.Metro.Controls;
-using PrintScanHub.Controller.PrinterInfo;
 
 namespace PrintScanHub.View.UserControls
 {
