@@ -31,6 +31,7 @@ using MessageBoxButton = System.Windows.MessageBoxButton;
 using MessageBoxResult = System.Windows.MessageBoxResult;
 using Logger = DocumentDevicePortalLibrary.Common.Logger;
 using BackupUtilities = DocumentDevicePortalLibrary.Common.BackupUtilities;
+using Scan = PrintScanHub.View.Scan;
 
 namespace PrintScanHub
 {
@@ -299,7 +300,7 @@ namespace PrintScanHub
         {
             try
             {
-                System.Diagnostics.Process.Start(Utilities.GetCurrentPathApp(Constants.STR_PATH_README));
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(Utilities.GetCurrentPathApp(Constants.STR_PATH_README)) { UseShellExecute = true });
             }
             catch (Exception ex)
             {

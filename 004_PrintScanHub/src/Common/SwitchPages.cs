@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
+using Visibility = System.Windows.Visibility;
 
 namespace PrintScanHub.Common
 {

@@ -33,6 +33,12 @@ namespace PrintScanHub.Common
         public static List<ScanSettingsCurrent> m_ScanSettingCurrentList = new List<ScanSettingsCurrent>();
 
         /// <summary>
+        /// The scanner chosen for each physical device, kept in user.config (DefaultScanIcon);
+        /// ScanIconSettingUtils reads and changes it.
+        /// </summary>
+        public static List<DocumentDevicePortalLibrary.Common.ScanIconSettingData> m_ProviderListScanIconSettingData = new List<DocumentDevicePortalLibrary.Common.ScanIconSettingData>();
+
+        /// <summary>
         /// A credential of the Windows Credential Manager (Win32 CREDENTIALW), as CredWrite takes
         /// it.
         /// </summary>

@@ -1,12 +1,9 @@
-using DeviceCommon;
-using DeviceCommon.Const;
-using DeviceCommon.Entities;
+using PrintScanHub.Enum;
 using DocumentDevicePortalLibrary;
 using DocumentDevicePortalLibrary.Common;
 using DocumentDevicePortalLibrary.Entities;
 using DocumentDevicePortalLibrary.ViewModel;
 using DocumentDevicePortalLibrary.ViewModel.PullScan;
-using DocumentDevicePortalLibrary.ViewModel.PushPrint;
 using PrintScanHub.Assets.Style.Common;
 using PrintScanHub.Controller.PullScan;
 using PrintScanHub.Properties;
@@ -18,6 +15,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Utilities = PrintScanHub.Common.Utilities;
+using Visibility = System.Windows.Visibility;
 
 namespace PrintScanHub.Common
 {

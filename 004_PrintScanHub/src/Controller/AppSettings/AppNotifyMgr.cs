@@ -132,7 +132,7 @@ namespace PrintScanHub.Controller.AppSettings
         {
             try
             {
-                string caption = OEMString.PRISAVIK_COMPANY_NAME + " " + Utilities.GetAssemblyAttribute<AssemblyProductAttribute>(a => a.Product);
+                string caption = OEMString.BRD_COMPANY_NAME + " " + Utilities.GetAssemblyAttribute<AssemblyProductAttribute>(a => a.Product);
                 string message = string.Format(Resources.MSG_ERROR_USER_CONFIG, caption);
 
                 // Right-to-left layout when the system language requires it
