@@ -92,7 +92,7 @@ namespace PrintScanHub.Controller.Device
     /// Check driver of removed device 
     /// </summary>
     /// <param name="deviceID">deviceID of removed device</param>
-    /// <returns>true: scanner is removed.</returns>
+    /// <returns>true: the scanner is still installed (its DeviceID is listed in remove mode).</returns>
     public override async Task<bool> CheckRemoveDriver(string deviceID)
     {
       return await Task.Run(() =>
