@@ -10,7 +10,6 @@ using System.Xml;
 using System.Linq;
 using System.Windows.Media.Imaging;
 using PrintScanHub.Controller.Device;
-using DocumentDevicePortalLibrary.Common.Extensions;
 using PrintScanHub.OEM;
 using Visibility = DocumentDevicePortalLibrary.Common.Visibility;
 
@@ -254,7 +253,7 @@ namespace PrintScanHub
                         LogicalDevice logicalDevice = new LogicalDevice();
                         // Enum.Parse throws when PDLType is not a DeviceType name. The empty catch
                         // below then skips only that printer.
-                        logicalDevice.Devicetype = (DeviceType)Enum.Parse(typeof(DeviceType), p.PDLType);
+                        logicalDevice.Devicetype = (DeviceType)System.Enum.Parse(typeof(DeviceType), p.PDLType);
                         logicalDevice.Name = p.IconName;
                         logicalDevice.PortStr = dummyDevice.Port;
                         logicalDevice.DriverName = p.DriverName;
@@ -683,9 +682,9 @@ namespace PrintScanHub
                 // Each call creates either 1 or 2 jobs.
                 int QuantityOfJob = qty[rand.Next(qty.Count)];
 
-                Array jobKind = Enum.GetValues(typeof(JobKind));
+                Array jobKind = System.Enum.GetValues(typeof(JobKind));
 
-                Array JobStatus = Enum.GetValues(typeof(PrintJobStatusDetail));
+                Array JobStatus = System.Enum.GetValues(typeof(PrintJobStatusDetail));
 
                 for (int i = 0; i < QuantityOfJob; i++)
                 {
@@ -901,7 +900,7 @@ namespace PrintScanHub
                         JobKind jobKind = JobKind.none;
                         // If parsing fails, TryParse sets the value to the enum's zero value,
                         // whatever the initializer was.
-                        Enum.TryParse(job.JobKind, out jobKind);
+                        System.Enum.TryParse(job.JobKind, out jobKind);
                         item.JobKind = jobKind;
 
                         item.AddressInfo = job.AddressInfo;
@@ -909,7 +908,7 @@ namespace PrintScanHub
                         item.PrintDocumentName = job.PrintDocumentName;
 
                         PrintJobStatusDetail statusDetail = PrintJobStatusDetail.UNKNOWN;
-                        Enum.TryParse<PrintJobStatusDetail>(job.Status, out statusDetail);
+                        System.Enum.TryParse<PrintJobStatusDetail>(job.Status, out statusDetail);
                         item.StatusDetail = statusDetail;
 
                         // JobTime is read as a tick count. For example, 10000000 ticks is one

@@ -113,12 +113,6 @@ namespace PrintScanHub.Common
         [return: MarshalAs(UnmanagedType.U1)]
         public static extern bool IsJobClientIdPerUser(String jcid);
 
-        //UTILITY.dll
-        public const System.String DLL_UTILITY = "NetAccessLib.dll";
-
-        [DllImport(DLL_UTILITY, BestFitMapping = false, ThrowOnUnmappableChar = true)]
-        public static extern bool PiCheckConnectPrinter(string IpAddress, string  community, int SNMPVersion, ref int resultVersion, ref int AccessDeviceType);
-
         //WIA.dll - ScanDocument Thread
         [DllImport(DLL_WIA, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Auto)]
         public static extern bool ScanDocument_V2(Controller.DataObject.WIAScanData scanData);

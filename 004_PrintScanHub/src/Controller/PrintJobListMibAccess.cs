@@ -524,7 +524,7 @@ namespace PrintScanHub.Controller
                 // Enum.Parse also accepts numbers that no member defines and returns them as a
                 // cast value; such values match no branch in GetJobState and fall through to held.
                 // A null or non-numeric reply throws and becomes UNKNOWN.
-                JobCurrentState = (xcmJobCurrentState)Enum.Parse(typeof(xcmJobCurrentState), JobCurrentStateStr);
+                JobCurrentState = (xcmJobCurrentState)System.Enum.Parse(typeof(xcmJobCurrentState), JobCurrentStateStr);
             }
             catch
             {
@@ -604,7 +604,7 @@ namespace PrintScanHub.Controller
                 // int.Parse throws on a null or non-numeric reply, and the caller does not catch
                 // it. A value with several bits set is not a defined member, so it is reset to
                 // NONE and its bits are not checked.
-                if (!Enum.IsDefined(typeof(xcmJobStateReasons), int.Parse(JobStateReason)))
+                if (!System.Enum.IsDefined(typeof(xcmJobStateReasons), int.Parse(JobStateReason)))
                 {
                     JobStateReason = xcmJobStateReasons.NONE.ToString("D");
                 }
@@ -645,7 +645,7 @@ namespace PrintScanHub.Controller
                     }
                     else
                     {
-                        if (!Enum.IsDefined(typeof(xcmJobX2StateReasons), int.Parse(JobX2StateReason)))
+                        if (!System.Enum.IsDefined(typeof(xcmJobX2StateReasons), int.Parse(JobX2StateReason)))
                         {
                             JobX2StateReason = xcmJobX2StateReasons.NONE.ToString("D");
                         }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using DocumentDevicePortalLibrary.Entities;
 using DocumentDevicePortalLibrary.Model.Device;
-using DocumentDevicePortalLibrary.Controller;
 using DocumentDevicePortalLibrary.Model;
 using DocumentDevicePortalLibrary.Common;
 using PrintScanHub.Controller.Device;
@@ -453,7 +452,7 @@ namespace PrintScanHub.Controller
 
             // The raw integer is cast to the enum without a range check. A value that is not a
             // defined state ends up in the default branch of GetJobState and gives Unknown.
-            jobCurrentState = (cydanixJobCurrentState)(Enum.ToObject(typeof(cydanixJobCurrentState), JobCurrentStateStr));
+            jobCurrentState = (cydanixJobCurrentState)(System.Enum.ToObject(typeof(cydanixJobCurrentState), JobCurrentStateStr));
             return jobCurrentState;
         }
 
@@ -491,7 +490,7 @@ namespace PrintScanHub.Controller
                 bool success =int.TryParse(jobStateReason, out i);
                 if (success)
                 {
-                    if (!Enum.IsDefined(typeof(cydanixJobStateReasons), i))
+                    if (!System.Enum.IsDefined(typeof(cydanixJobStateReasons), i))
                     {
                         return PrintJobStatusDetail.Paused;
                     }

@@ -1,13 +1,9 @@
 using DocumentDevicePortalLibrary.Common;
 using DocumentDevicePortalLibrary.Entities;
-using DocumentDevicePortalLibrary.Helpers;
 using DocumentDevicePortalLibrary.Model.Device;
-using DocumentDevicePortalLibrary.Models;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using NetAccessLibrary.Network;
-using NIssue = NetAccessLibrary.IssueData;
 using System.Data;
 using NetAccessLibrary;
 using System.Text;

@@ -1,9 +1,7 @@
 using System.Windows.Threading;
 using DocumentDevicePortalLibrary.Common;
 using DocumentDevicePortalLibrary.Entities;
-using DocumentDevicePortalLibrary.Helpers;
 using DocumentDevicePortalLibrary.Model.Device;
-using DocumentDevicePortalLibrary.Models;
 using System.Collections.Generic;
 using System.Windows;
 using USBAccessLibrary;

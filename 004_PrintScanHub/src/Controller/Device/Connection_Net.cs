@@ -18,6 +18,14 @@ namespace PrintScanHub.Controller.Device
     {
         private readonly object objLock = new object();
 
+        /// <summary>
+        /// The SNMP operation passed as the last argument of a MIB set (PiSetOperation_To_Device).
+        /// </summary>
+        public enum SNMP_TYPE
+        {
+            CMD_SET = 1
+        }
+
         public Connection_Net()
         {
         }
@@ -162,7 +170,7 @@ namespace PrintScanHub.Controller.Device
                     int deviceType = 0;
                     try
                     {
-                        result = NativeMethods.PiCheckConnectPrinter(szIn_Address, community, nSNMPVersion, ref version, ref deviceType);
+                        result = NetLib.PiCheckConnectPrinter(szIn_Address, community, nSNMPVersion, ref version, ref deviceType);
                         __resultVersion = version;
                         __AccessDeviceType = deviceType;
                     }

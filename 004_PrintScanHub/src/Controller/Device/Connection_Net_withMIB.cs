@@ -295,7 +295,7 @@ namespace PrintScanHub.Controller.Device
                 prtLocalizationCharacterSet lcs = prtLocalizationCharacterSet.UTF8;
                 // Empty or non-numeric text throws and falls back to UTF8. A number not in the
                 // enum parses to an unnamed value.
-                lcs = (prtLocalizationCharacterSet)Enum.Parse(typeof(prtLocalizationCharacterSet), CurrentCharSet);
+                lcs = (prtLocalizationCharacterSet)System.Enum.Parse(typeof(prtLocalizationCharacterSet), CurrentCharSet);
 
                 return lcs;
             }

@@ -1,6 +1,5 @@
 using DocumentDevicePortalLibrary.Common;
 using DocumentDevicePortalLibrary.Entities;
-using DocumentDevicePortalLibrary.Models;
 using System.Collections.Generic;
 
 namespace PrintScanHub.Controller.Device

@@ -17,7 +17,7 @@ using Microsoft.Win32;
 using System.Security.AccessControl;
 using System.Runtime.ExceptionServices;
 using PrintScanHub.Properties;
-using static PrintScanHub.Common.Enum;
+using PrintScanHub.Enum;
 using static PrintScanHub.Common.NativeMethods;
 
 namespace PrintScanHub.Controller.Device

@@ -1,17 +1,12 @@
 using DocumentDevicePortalLibrary.Common;
 using DocumentDevicePortalLibrary.Entities;
-using DocumentDevicePortalLibrary.Helpers;
 using DocumentDevicePortalLibrary.Model.Device;
-using DocumentDevicePortalLibrary.Models;
-using PrintScanHub.Controls;
 using PrintScanHub.OEM;
 using System;
 using System.Collections.Generic;
 using System.Windows.Media.Imaging;
 using System.Windows;
 using NetAccessLibrary;
-using NetAccessLibrary.Device;
-using NetAccessLibrary.Models;
 using System.Drawing.Printing;
 using USBAccessLibrary;
 using System.Security.Principal;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using DocumentDevicePortalLibrary.Common;
 using DocumentDevicePortalLibrary.Entities;
-using DocumentDevicePortalLibrary.Helpers;
 using DocumentDevicePortalLibrary.Model.Device;
-using DocumentDevicePortalLibrary.Models;
 using System.Threading.Tasks;
 
 namespace PrintScanHub.Controller.Device

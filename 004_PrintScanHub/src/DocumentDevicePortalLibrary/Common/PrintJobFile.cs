@@ -24,7 +24,7 @@ namespace DocumentDevicePortalLibrary.Common
             {
                 string dirPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData),
                                                 PrintScanHub.OEM.OEMString.BRD_COMPANY_NAME,
-                                                ((AssemblyProductAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyProductAttribute))).Product);
+                                                ((AssemblyProductAttribute)System.Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyProductAttribute))).Product);
                 // The file name is the device ID, an underscore, the unit name and ".log".
                 // Characters not allowed in file names and spaces become '_', so two unit names
                 // that differ only in those characters share one file.
@@ -185,7 +185,7 @@ namespace DocumentDevicePortalLibrary.Common
             {
                 string dirPath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData),
                                                 PrintScanHub.OEM.OEMString.BRD_COMPANY_NAME,
-                                                ((AssemblyProductAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyProductAttribute))).Product);
+                                                ((AssemblyProductAttribute)System.Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyProductAttribute))).Product);
                 string filePath = PrintScanHub.OEM.OEMString.DEVICEID + "_" + logicalDevices[0].Name + ".log";
                 filePath = new string(filePath.Select(c => Path.GetInvalidFileNameChars().Contains(c) ? '_' : c).ToArray()).Replace(' ', '_');
                 filePath = Path.Combine(dirPath, filePath);
