@@ -77,26 +77,8 @@ namespace PrintScanHub.Common
             try
             {
                 ImageInfo imageInfo = new ImageInfo();
-                BitmapImage bitmap = new BitmapImage();
-                bitmap.BeginInit();
-                // Loaded at once, so the file stays free to be edited, moved or deleted.
-                bitmap.CacheOption = BitmapCacheOption.OnLoad;
-                bitmap.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-                bitmap.UriSource = new Uri(path);
-                if (decodePixel == DECODEPIXEL.SCAN)
-                {
-                    bitmap.DecodePixelWidth = 75;
-                }
-                bitmap.EndInit();
-                bitmap.Freeze();
-
-                BitmapFrame frame = BitmapFrame.Create(new Uri(path), BitmapCreateOptions.DelayCreation | BitmapCreateOptions.IgnoreImageCache, BitmapCacheOption.None);
                 imageInfo.PathImageOriginal = path;
-                imageInfo.Width = frame.PixelWidth;
-                imageInfo.Height = frame.PixelHeight;
-                imageInfo.Resolution = (int)Math.Round(frame.DpiX);
-                imageInfo.ImgSource = bitmap;
-                imageInfo.ImgSourceOriginal = bitmap;
+                SetBitmapImage(imageInfo, decodePixel);
                 return imageInfo;
             }
             catch (Exception ex)
@@ -104,6 +86,33 @@ namespace PrintScanHub.Common
                 DocumentDevicePortalLibrary.Common.Logger.WriteError(ex);
                 return null;
             }
+        }
+
+        /// <summary>
+        /// Decodes the page file of imageInfo into its size, resolution and pictures.
+        /// </summary>
+        private static void SetBitmapImage(ImageInfo imageInfo, DECODEPIXEL decodePixel)
+        {
+            Uri uri = new Uri(imageInfo.PathImageOriginal);
+            BitmapImage bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            // Loaded at once, so the file stays free to be edited, moved or deleted.
+            bitmap.CacheOption = BitmapCacheOption.OnLoad;
+            bitmap.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+            bitmap.UriSource = uri;
+            if (decodePixel == DECODEPIXEL.SCAN)
+            {
+                bitmap.DecodePixelWidth = 75;
+            }
+            bitmap.EndInit();
+            bitmap.Freeze();
+
+            BitmapFrame frame = BitmapFrame.Create(uri, BitmapCreateOptions.DelayCreation | BitmapCreateOptions.IgnoreImageCache, BitmapCacheOption.None);
+            imageInfo.Width = frame.PixelWidth;
+            imageInfo.Height = frame.PixelHeight;
+            imageInfo.Resolution = (int)Math.Round(frame.DpiX);
+            imageInfo.ImgSource = bitmap;
+            imageInfo.ImgSourceOriginal = bitmap;
         }
 
         /// <summary>
