@@ -36,8 +36,6 @@ namespace DocumentDevicePortalLibrary.ViewModel
         public string OpenAppMenuItemText
         {
             get { return openAppMenuItemText; }
-            // Raises "OpenMenuItemHeaderText", not this property's name, so a binding to
-            // OpenAppMenuItemText is not told of changes.
             set
             {
                 openAppMenuItemText = value;

@@ -1,6 +1,5 @@
 using DocumentDevicePortalLibrary.Common;
 using DocumentDevicePortalLibrary.Model.Device;
-using DocumentDevicePortalLibrary.Shared.ImportPackage;
 using DocumentDevicePortalLibrary.ViewModel;
 using System;
 using System.Windows;
@@ -11,7 +10,7 @@ using PrintScanHub.Common;
 using PrintScanHub.View.UserControls;
 using PrintScanHub.Properties;
 using System.Windows.Threading;
-using PrintScanHub.View.LocalDevice;
+using Visibility = System.Windows.Visibility;
 
 namespace PrintScanHub.View
 {

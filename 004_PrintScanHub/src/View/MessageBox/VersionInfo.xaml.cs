@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using System.ComponentModel;
 using System.Windows;
+using Visibility = System.Windows.Visibility;
 using System.Windows.Input;
 using NetAccessLibrary;
 using DocumentDevicePortalLibrary.Common;

@@ -5,8 +5,7 @@ using DocumentDevicePortalLibrary.Common;
 using PrintScanHub.Common;
 using PrintScanHub.Controller.DataObject;
 using PrintScanHub.Enum;
-using PrintScanHub.View.LocalDevice;
-using PrintScanHub.View.ManageSettingForDevice;
+using Visibility = System.Windows.Visibility;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Collections.Generic;
@@ -197,7 +196,7 @@ namespace PrintScanHub.View.UserControls
                 SwitchPages.mainWindowViewModel.IsEnableMain = true;
                 // No unfinished scan for this device and the device is reachable, so a new scan
                 // page is opened.
-                SwitchPages.NavigatePage(new Scan());
+                SwitchPages.NavigatePage(new View.Scan());
             }));
         }
 

@@ -245,7 +245,7 @@ namespace PrintScanHub.View.UserControls
 							Logger.WriteInfo("Failed to open the browser. URL: {0}", item ?? string.Empty);
 							continue;
 						}
-						Process.Start(noticeUri.AbsoluteUri);
+						Process.Start(new ProcessStartInfo(noticeUri.AbsoluteUri) { UseShellExecute = true });
 					}
 					catch (Exception ex)
 					{

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using Visibility = System.Windows.Visibility;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.ComponentModel;

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
+using Visibility = System.Windows.Visibility;
 using System.Windows.Input;
 
 namespace PrintScanHub.View.UserControls

@@ -7,6 +7,7 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Windows;
+using Visibility = System.Windows.Visibility;
 using System.Windows.Controls;
 
 namespace PrintScanHub.View.UserControls

@@ -84,8 +84,8 @@ namespace PrintScanHub.Assets.Style.Common
 
                     // When both settings are on, the importance balloon is shown and held first,
                     // then the job balloon, all under the same lock.
-                    if (AppSettings.AppNotifySettings.IsAutoUpdate_ImportanceNotice) ShowToastImportance(eAppNotice);
-                    if (AppSettings.AppNotifySettings.IsAutoUpdate_PrintJob) ShowJobToast(eAppNotice.DeviceArgs.Status_PrintJob.device);
+                    if (Controller.AppSettings.AppNotifySettings.IsAutoUpdate_ImportanceNotice) ShowToastImportance(eAppNotice);
+                    if (Controller.AppSettings.AppNotifySettings.IsAutoUpdate_PrintJob) ShowJobToast(eAppNotice.DeviceArgs.Status_PrintJob.device);
                 }
                 catch (Exception ex)
                 {
