@@ -402,7 +402,7 @@ namespace PrintScanHub.View.UserControls
                     if (errorCode == 100)
                     {
                         ActiveGUI(totalPageScan);
-                        btn_Scan.Dispatcher.BeginInvoke((Action)delegate
+                        btn_Scan.Dispatcher.BeginInvoke((System.Action)delegate
                         {
                             btn_Scan.Focus();
                         }, System.Windows.Threading.DispatcherPriority.Input);
