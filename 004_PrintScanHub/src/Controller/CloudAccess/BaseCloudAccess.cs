@@ -13,7 +13,7 @@ using DocumentDevicePortalLibrary.Entities;
 using System.IO;
 namespace PrintScanHub.Controller.CloudAccess
 {
-    public class BaseCloudAccess : ICloudBridgeAccess
+    public partial class BaseCloudAccess : ICloudBridgeAccess
     {
 
         public BaseCloudAccess()

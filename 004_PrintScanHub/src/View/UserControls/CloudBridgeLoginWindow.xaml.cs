@@ -24,6 +24,15 @@ namespace PrintScanHub.View.UserControls
             set;
         }
 
+        /// <summary>
+        /// The view model that the XAML declares as the resource "viewmodel" (a resource's x:Name
+        /// makes no field).
+        /// </summary>
+        private CloudBridgeLoginViewModel viewmodel
+        {
+            get { return (CloudBridgeLoginViewModel)Resources["viewmodel"]; }
+        }
+
         public CloudBridgeLoginWindow()
         {
             InitializeComponent();

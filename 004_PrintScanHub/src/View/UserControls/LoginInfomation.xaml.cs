@@ -1,5 +1,3 @@
-using DocumentDevicePortalLibrary.Exceptions;
-using DocumentDevicePortalLibrary.Messages;
 using System;
 using System.Diagnostics;
 using System.Net;
@@ -11,7 +9,7 @@ using System.Windows;
 using System.Windows.Navigation;
 
 
-using Enum = DocumentDevicePortalLibrary.Model.Enum;
+using Enum = PrintScanHub.Enum;
 
 namespace PrintScanHub.View.UserControls
 
@@ -1029,9 +1027,9 @@ namespace PrintScanHub.View.UserControls
 
                             {
 
-                                MessageType = (errorCode == Enum.LIEA_LOGIN_ERROR_CODE.SETTINGS_ERROR) ? DocumentDevicePortalLibrary.Model.Enum.MSG_TYPE.OK_Cancel : DocumentDevicePortalLibrary.Model.Enum.MSG_TYPE.OK,
+                                MessageType = (errorCode == Enum.LIEA_LOGIN_ERROR_CODE.SETTINGS_ERROR) ? Enum.MSG_TYPE.OK_Cancel : Enum.MSG_TYPE.OK,
 
-                                MessageHeader = DocumentDevicePortalLibrary.Model.Enum.MSG_HEADER.WARNING,
+                                MessageHeader = Enum.MSG_HEADER.WARNING,
 
                                 MessageContent = content,
 

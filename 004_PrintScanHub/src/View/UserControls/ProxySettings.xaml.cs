@@ -238,14 +238,14 @@ namespace PrintScanHub.View.UserControls
             {
                 if (m_isIDText && m_isPassText)
                 {
-                    this.Dispatcher.BeginInvoke(new Action(() =>
+                    this.Dispatcher.BeginInvoke(new System.Action(() =>
                     {
                         this.btnOk.IsEnabled = true;
                     }));
                 }
                 else
                 {
-                    this.Dispatcher.BeginInvoke(new Action(() =>
+                    this.Dispatcher.BeginInvoke(new System.Action(() =>
                     {
                         this.btnOk.IsEnabled = false;
                     }));
