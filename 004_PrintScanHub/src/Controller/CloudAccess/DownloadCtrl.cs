@@ -108,7 +108,7 @@ namespace PrintScanHub.Controller.CloudAccess
                         }
                         if (downloadDocumentError.ErrorCode == 0 && m_DownloadData.Type == (int)Enum.DOWNLOAD_TYPE.PDF)
                         {
-                            System.Diagnostics.Process.Start(m_DownloadData.Path + Constants.STR_DOUBLE_S + fileName);
+                            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(m_DownloadData.Path + Constants.STR_DOUBLE_S + fileName) { UseShellExecute = true });
                         }
                         else
                         {
@@ -123,7 +123,7 @@ namespace PrintScanHub.Controller.CloudAccess
                     // After all items succeed, a folder download opens the target folder.
                     if (downloadDocumentError.ErrorCode == 0 && m_DownloadData.Type == (int)Enum.DOWNLOAD_TYPE.FOLDER)
                     {
-                        System.Diagnostics.Process.Start(m_DownloadData.Path);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(m_DownloadData.Path) { UseShellExecute = true });
                     }
                     else if (downloadDocumentError.ErrorCode == 0 && (m_DownloadData.Type == (int)Enum.DOWNLOAD_TYPE.EMAIL))
                     {

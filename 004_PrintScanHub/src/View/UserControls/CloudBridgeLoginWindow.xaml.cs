@@ -236,7 +236,7 @@ namespace PrintScanHub.View.UserControls
 
         private void hyperlink_RequestNavigate(object sender, System.Windows.Navigation.RequestNavigateEventArgs e)
         {
-            Process.Start(e.Uri.AbsoluteUri);
+            Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             // Marking the event handled stops WPF from navigating itself; the link opens in the
             // system default browser instead.
             e.Handled = true;

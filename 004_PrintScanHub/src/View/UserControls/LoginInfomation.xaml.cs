@@ -1047,7 +1047,7 @@ namespace PrintScanHub.View.UserControls
 
                             {
 
-                                Process.Start(ViewModel.SignUpURL.URL);
+                                Process.Start(new ProcessStartInfo(ViewModel.SignUpURL.URL) { UseShellExecute = true });
 
                             }
 
@@ -1203,7 +1203,7 @@ namespace PrintScanHub.View.UserControls
 
             {
 
-                Process.Start(e.Uri.AbsoluteUri);
+                Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
 
                 e.Handled = true;
 
