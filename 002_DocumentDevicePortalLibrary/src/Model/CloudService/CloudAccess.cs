@@ -32,7 +32,8 @@ namespace DocumentDevicePortalLibrary.Model.CloudService
         {
             this.CloudBridgeAccess = cloudBridgeAccess;
             this.ListCloudService = new List<Entities.CloudService>();
-            this.AccessStatus = ACCESS_STATUS.LOGOFF;
+            // An access that already holds tokens (a kept sign-in) starts signed in.
+            this.AccessStatus = cloudBridgeAccess.GetTokenInfo() != null ? ACCESS_STATUS.LOGON : ACCESS_STATUS.LOGOFF;
             this.UserID = string.Empty;
         }
 

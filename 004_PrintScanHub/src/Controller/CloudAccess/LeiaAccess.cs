@@ -128,6 +128,12 @@ namespace PrintScanHub.Controller.CloudAccess
             {
                 CryptographyAdapter.cryptographyadapter = new Cryptography();
             }
+            // A kept sign-in (SaveLoginStatus) starts with its refresh token only; the first
+            // request's 401 gets the access token.
+            if (Settings.Default.KeepMeLoggedIn && !string.IsNullOrEmpty(Settings.Default.RefreshToken))
+            {
+                cti = new CloudTokenInfo(string.Empty, Settings.Default.RefreshToken);
+            }
         }
 
 		/// <summary>
