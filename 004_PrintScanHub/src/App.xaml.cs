@@ -64,6 +64,9 @@ namespace PrintScanHub
 
         private void Application_Startup(object sender, StartupEventArgs e)
         {
+            // .NET reads the trace listener and switch of the .config file (the log file) only
+            // once this is called.
+            TraceConfiguration.Register();
             Logger.Instance = new FileLogger();
 
             appNotifyMgr = new AppNotifyMgr();
