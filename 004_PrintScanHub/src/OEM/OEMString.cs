@@ -48,9 +48,10 @@ namespace PrintScanHub.OEM
         /// </summary>
         public static readonly string URL_PASSWORDRESET = @"https://direct.vendor.example/ap2/resetpassword/apply_form";
         /// <summary>
-        /// 認証アカウントURL。
+        /// 認証アカウントURL。 Not readonly, so that it can be pointed at another account server
+        /// (AUTHENTICATE_REDIRECT_URI keeps the text it was built from).
         /// </summary>
-        public static readonly string URL_CLOUD_CERTIFICATION = @"https://account.vendor.example";
+        public static string URL_CLOUD_CERTIFICATION = @"https://account.vendor.example";
 
         /// <summary>
         /// 【Account URL】認証リダイレクトURL(UI)
