@@ -4,23 +4,10 @@ using PrintScanHub.Common;
 using System;
 using System.Collections.Generic;
 using System.Printing;
-using System.Runtime.InteropServices;
 using System.Threading;
 
 namespace PrintScanHub.Controller.Device
 {
-    /// <summary>
-    /// PRINTER_NOTIFY_OPTIONS of winspool (the fields that FindFirstPrinterChangeNotification reads).
-    /// </summary>
-    [StructLayout(LayoutKind.Sequential)]
-    public class PRINTER_NOTIFY_OPTIONS
-    {
-        public int dwVersion = 2;
-        public int dwFlags;
-        public int Count;
-        public IntPtr lpTypes;
-    }
-
     /// <summary>
     /// Watches one print queue of the spooler: each change of its jobs raises OnJobStatusChange
     /// with the printer name as sender and the queue's jobs at that moment.

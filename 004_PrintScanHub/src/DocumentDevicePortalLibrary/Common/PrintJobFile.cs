@@ -129,7 +129,8 @@ namespace DocumentDevicePortalLibrary.Common
                     {
                         Directory.CreateDirectory(dirPath);
                     }
-                    rsltJobList = targetJobList;
+                    // A new list: the caller clears its own list before copying the result back.
+                    rsltJobList = new List<PrintJob>(targetJobList);
                 }
 
                 //SQ02以外のプリンタのジョブかつ宛先のないジョブは、古いログが残っている可能性があるため削除する。
@@ -155,9 +156,9 @@ namespace DocumentDevicePortalLibrary.Common
             }
             catch (Exception ex) {
                 Logger.WriteError(ex);
-                // On any failure the caller's list is returned unchanged, with no age, count or
-                // address filtering applied.
-                rsltJobList = targetJobList;
+                // On any failure the caller's jobs are returned unchanged (in a new list), with no
+                // age, count or address filtering applied.
+                rsltJobList = new List<PrintJob>(targetJobList);
                 // The history file that was being read is deleted, so the next call starts from
                 // the incoming jobs alone instead of failing on the same file again.
                 try
