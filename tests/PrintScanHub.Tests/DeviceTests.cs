@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using DocumentDevicePortalLibrary.Common;
@@ -271,14 +272,9 @@ namespace PrintScanHub.Tests
                 OEM.OEMString.BRD_COMPANY_NAME, "Print and Scan Hub", ("PRINTSCANHUB_" + deviceName + ".log").Replace(' ', '_'));
         }
 
-        private static string RepoRoot()
+        private static string RepoRoot([CallerFilePath] string thisFile = "")
         {
-            DirectoryInfo folder = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(folder.FullName, "PrintScanHub.sln")))
-            {
-                folder = folder.Parent;
-            }
-            return folder.FullName;
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(thisFile), "..", ".."));
         }
 
         #endregion
