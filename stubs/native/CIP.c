@@ -6,6 +6,7 @@
  * memory (PDF), 0 any other failure. The image files keep their format (from the output's
  * extension) and their resolution.
  */
+#include "standin.h"
 #include <setjmp.h>
 #include <stdint.h>
 #include <wand/MagickWand.h>
@@ -16,35 +17,15 @@ __attribute__((constructor)) static void start(void)
     MagickWandGenesis();
 }
 
-/* UTF-16 to UTF-8 into out (size bytes). */
-static char *to_utf8(const uint16_t *in, char *out, size_t size)
-{
-    size_t n = 0;
-    for (; in && *in && n + 4 < size; in++)
-    {
-        uint32_t c = *in;
-        if (c >= 0xD800 && c < 0xDC00 && in[1] >= 0xDC00 && in[1] < 0xE000)
-        {
-            c = 0x10000 + ((c - 0xD800) << 10) + (*++in - 0xDC00);
-        }
-        if (c < 0x80) { out[n++] = (char)c; }
-        else if (c < 0x800) { out[n++] = 0xC0 | (c >> 6); out[n++] = 0x80 | (c & 0x3F); }
-        else if (c < 0x10000) { out[n++] = 0xE0 | (c >> 12); out[n++] = 0x80 | ((c >> 6) & 0x3F); out[n++] = 0x80 | (c & 0x3F); }
-        else { out[n++] = 0xF0 | (c >> 18); out[n++] = 0x80 | ((c >> 12) & 0x3F); out[n++] = 0x80 | ((c >> 6) & 0x3F); out[n++] = 0x80 | (c & 0x3F); }
-    }
-    out[n] = 0;
-    return out;
-}
-
 /* Reads input, lets edit change it (1 = done), drops the page offset an edit leaves, writes output. */
 static int32_t edit_file(const uint16_t *input, const uint16_t *output, int (*edit)(MagickWand *, const double *), const double *args)
 {
     char in[8192], out[8192];
     MagickWand *wand = NewMagickWand();
-    int ok = MagickReadImage(wand, to_utf8(input, in, sizeof in))
+    int ok = MagickReadImage(wand, u16_to_utf8(input, in, sizeof in))
         && edit(wand, args)
         && MagickSetImagePage(wand, 0, 0, 0, 0)
-        && MagickWriteImage(wand, to_utf8(output, out, sizeof out));
+        && MagickWriteImage(wand, u16_to_utf8(output, out, sizeof out));
     DestroyMagickWand(wand);
     return ok ? 1 : 0;
 }
@@ -120,7 +101,7 @@ int32_t convert_multi_file_to_pdf(const uint16_t **PathInput, int32_t num, const
             double xres = 0, yres = 0;
             size_t length = 0;
             wand = NewMagickWand();
-            if (!MagickReadImage(wand, to_utf8(PathInput[i], path, sizeof path))
+            if (!MagickReadImage(wand, u16_to_utf8(PathInput[i], path, sizeof path))
                 || !MagickSetImageFormat(wand, "PNG")
                 || !(png = MagickGetImageBlob(wand, &length)))
             {
@@ -142,7 +123,7 @@ int32_t convert_multi_file_to_pdf(const uint16_t **PathInput, int32_t num, const
             png = MagickRelinquishMemory(png);
             wand = DestroyMagickWand(wand);
         }
-        HPDF_SaveToFile(pdf, to_utf8(output, path, sizeof path));
+        HPDF_SaveToFile(pdf, u16_to_utf8(output, path, sizeof path));
         result = 1;
     }
     else
@@ -174,9 +155,9 @@ int32_t convert_multi_file_to_tiff(const uint16_t **PathInput, int32_t num, cons
     int ok = 1;
     for (int32_t i = 0; ok && i < num; i++)
     {
-        ok = MagickReadImage(wand, to_utf8(PathInput[i], path + 5, sizeof path - 5));
+        ok = MagickReadImage(wand, u16_to_utf8(PathInput[i], path + 5, sizeof path - 5));
     }
-    ok = ok && MagickWriteImages(wand, to_utf8(output, path + 5, sizeof path - 5) - 5, MagickTrue);
+    ok = ok && MagickWriteImages(wand, u16_to_utf8(output, path + 5, sizeof path - 5) - 5, MagickTrue);
     DestroyMagickWand(wand);
     return ok ? 1 : 0;
 }

@@ -103,56 +103,11 @@ static const struct { int id; const char *key; } s_properties[] = {
     { 3105, "FeederMinHeight" }, { 6154, "Brightness" }, { 6155, "Contrast" },
 };
 
-/* UTF-16 to UTF-8 into out (size bytes). */
-static char *to_utf8(const uint16_t *in, char *out, size_t size)
-{
-    size_t n = 0;
-    for (; in && *in && n + 4 < size; in++)
-    {
-        uint32_t c = *in;
-        if (c >= 0xD800 && c < 0xDC00 && in[1] >= 0xDC00 && in[1] < 0xE000)
-        {
-            c = 0x10000 + ((c - 0xD800) << 10) + (*++in - 0xDC00);
-        }
-        if (c < 0x80) { out[n++] = (char)c; }
-        else if (c < 0x800) { out[n++] = 0xC0 | (c >> 6); out[n++] = 0x80 | (c & 0x3F); }
-        else if (c < 0x10000) { out[n++] = 0xE0 | (c >> 12); out[n++] = 0x80 | ((c >> 6) & 0x3F); out[n++] = 0x80 | (c & 0x3F); }
-        else { out[n++] = 0xF0 | (c >> 18); out[n++] = 0x80 | ((c >> 12) & 0x3F); out[n++] = 0x80 | ((c >> 6) & 0x3F); out[n++] = 0x80 | (c & 0x3F); }
-    }
-    out[n] = 0;
-    return out;
-}
-
-/* UTF-8 to UTF-16 into out (size units). */
-static uint16_t *to_utf16(const char *in, uint16_t *out, size_t size)
-{
-    const unsigned char *p = (const unsigned char *)in;
-    size_t n = 0;
-    while (*p && n + 2 < size)
-    {
-        uint32_t c = *p++;
-        int more = c >= 0xF0 ? 3 : c >= 0xE0 ? 2 : c >= 0xC0 ? 1 : 0;
-        c &= more == 3 ? 0x07 : more == 2 ? 0x0F : more == 1 ? 0x1F : 0x7F;
-        for (; more > 0 && (*p & 0xC0) == 0x80; more--)
-        {
-            c = (c << 6) | (*p++ & 0x3F);
-        }
-        if (c >= 0x10000)
-        {
-            out[n++] = 0xD800 + ((c - 0x10000) >> 10);
-            c = 0xDC00 + ((c - 0x10000) & 0x3FF);
-        }
-        out[n++] = (uint16_t)c;
-    }
-    out[n] = 0;
-    return out;
-}
-
 /* Passes a message to the registered message callback (and to the HRESULT one for an error). */
 static void note(const char *text, int line)
 {
     uint16_t wide[1024];
-    to_utf16(text, wide, 1024);
+    utf8_to_u16(text, wide, 1024);
     if (s_message)
     {
         s_message(wide, line);
@@ -288,7 +243,7 @@ int CreateDeviceAndCheckConnect(const uint16_t *strDeviceId)
 {
     char id[1024];
     load();
-    s_current = find("DeviceID", to_utf8(strDeviceId, id, sizeof id));
+    s_current = find("DeviceID", u16_to_utf8(strDeviceId, id, sizeof id));
     return s_current >= 0 ? WIA_OK : WIA_S_NO_DEVICE_AVAILABLE;
 }
 
@@ -324,9 +279,9 @@ static int lookup(const char *match, const uint16_t *DeviceName, const uint16_t 
 {
     char name[1024], key[256];
     load();
-    int index = find(match, to_utf8(DeviceName, name, sizeof name));
-    const char *text = value(index, to_utf8(KeyName, key, sizeof key));
-    to_utf16(text, out, 512);
+    int index = find(match, u16_to_utf8(DeviceName, name, sizeof name));
+    const char *text = value(index, u16_to_utf8(KeyName, key, sizeof key));
+    utf8_to_u16(text, out, 512);
     return *text != 0;
 }
 
@@ -381,7 +336,7 @@ int ScanDocument_V2(const struct wia_scan_data *data)
     uint16_t wide[8192];
     s_stop = 0;
     load();
-    int index = find("DeviceID", to_utf8(data->DeviceID, id, sizeof id));
+    int index = find("DeviceID", u16_to_utf8(data->DeviceID, id, sizeof id));
     if (index < 0)
     {
         note("ScanDocument_V2 ERROR: no such device: ", __LINE__);
@@ -390,7 +345,7 @@ int ScanDocument_V2(const struct wia_scan_data *data)
     }
     const char *name = value(index, "Picture");
     snprintf(picture, sizeof picture, "%s%s", name[0] == '/' ? "" : s_folder, name);
-    to_utf8(data->OutPutPath, folder, sizeof folder);
+    u16_to_utf8(data->OutPutPath, folder, sizeof folder);
 
     int pages = data->iModeInputSource == 0 ? 1 : atoi(value(index, "FeederPages")) * (data->iModeInputSource == 2 ? 2 : 1);
     if (pages <= 0)
@@ -421,7 +376,8 @@ int ScanDocument_V2(const struct wia_scan_data *data)
         note("ScanDocument_V2: page written: ", __LINE__);
         if (s_path)
         {
-            s_path(to_utf16(path, wide, 8192));
+            utf8_to_u16(path, wide, 8192);
+            s_path(wide);
         }
     }
     send_code(SCAN_DONE);

@@ -29,8 +29,8 @@ static void standin_dir(const char *env, char *out, size_t n)
     snprintf(out, n, "Data");
 }
 
-/* NUL-terminated UTF-16 to UTF-8, cut to fit n bytes. */
-static void u16_to_utf8(const uint16_t *in, char *out, size_t n)
+/* NUL-terminated UTF-16 to UTF-8, cut to fit n bytes; returns out. */
+static char *u16_to_utf8(const uint16_t *in, char *out, size_t n)
 {
     size_t o = 0;
     while (in && *in)
@@ -51,6 +51,7 @@ static void u16_to_utf8(const uint16_t *in, char *out, size_t n)
     }
     if (n)
         out[o] = 0;
+    return out;
 }
 
 /* NUL-terminated UTF-8 to UTF-16, at most n units with the NUL; returns the units written. */

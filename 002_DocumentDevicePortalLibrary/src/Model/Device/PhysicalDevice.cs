@@ -55,7 +55,6 @@ namespace DocumentDevicePortalLibrary.Model.Device
         #region Fields
 
         protected IPrintManager m_PrintManager;
-        protected IScanManager m_ScanManager;
         protected IScanIconSettings m_ScanIconSettings;
         protected ImportantNoticeList m_ImportantNoticeList;
         private readonly SemaphoreSlim m_UpdateLock = new SemaphoreSlim(1, 1);
@@ -143,7 +142,6 @@ namespace DocumentDevicePortalLibrary.Model.Device
         {
             this.RelatedLogicalDevices = relatedLogicalDevices;
             this.m_PrintManager = printManager;
-            this.m_ScanManager = scanManager;
             this.m_ScanIconSettings = scanIconSettings;
             this.m_ImportantNoticeList = importantNoticeList;
 
