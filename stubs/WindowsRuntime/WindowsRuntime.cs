@@ -12,6 +12,9 @@ using Windows.Storage.Streams;
 
 namespace Windows.Devices.Enumeration
 {
+    /// <summary>
+    /// One imaging device: its name and its thumbnail picture.
+    /// </summary>
     public class DeviceInformation
     {
         public const string DevicesVariable = "DEVICEIMAGE_DEVICES";
@@ -50,6 +53,9 @@ namespace Windows.Devices.Enumeration
         }
     }
 
+    /// <summary>
+    /// The devices that FindAllAsync found.
+    /// </summary>
     public class DeviceInformationCollection : IReadOnlyList<DeviceInformation>
     {
         private readonly List<DeviceInformation> m_Devices;
@@ -68,6 +74,9 @@ namespace Windows.Devices.Enumeration
         IEnumerator IEnumerable.GetEnumerator() => m_Devices.GetEnumerator();
     }
 
+    /// <summary>
+    /// The bytes of a device's thumbnail picture.
+    /// </summary>
     public class DeviceThumbnail
     {
         private readonly byte[] m_Data;
@@ -95,12 +104,17 @@ namespace Windows.Devices.Enumeration
 
 namespace Windows.Storage
 {
+    /// <summary>
+    /// How StorageFile.OpenAsync opens its file.
+    /// </summary>
     public enum FileAccessMode
     {
-        Read,
         ReadWrite
     }
 
+    /// <summary>
+    /// A file of the file system.
+    /// </summary>
     public class StorageFile
     {
         private readonly string m_Path;
@@ -124,21 +138,24 @@ namespace Windows.Storage
 
         public Task<IRandomAccessStream> OpenAsync(FileAccessMode mode)
         {
-            FileAccess access = mode == FileAccessMode.Read ? FileAccess.Read : FileAccess.ReadWrite;
-            return Task.FromResult<IRandomAccessStream>(new RandomAccessStream(new FileStream(m_Path, FileMode.Open, access)));
+            return Task.FromResult<IRandomAccessStream>(new RandomAccessStream(new FileStream(m_Path, FileMode.Open, FileAccess.ReadWrite)));
         }
     }
 }
 
 namespace Windows.Storage.Streams
 {
+    /// <summary>
+    /// How DeviceThumbnail.ReadAsync reads.
+    /// </summary>
     public enum InputStreamOptions
     {
-        None,
-        Partial,
-        ReadAhead
+        None
     }
 
+    /// <summary>
+    /// A block of bytes: its size and how much of it is filled.
+    /// </summary>
     public interface IBuffer
     {
         uint Capacity { get; }
@@ -146,6 +163,9 @@ namespace Windows.Storage.Streams
         uint Length { get; set; }
     }
 
+    /// <summary>
+    /// A buffer over a byte array.
+    /// </summary>
     public class Buffer : IBuffer
     {
         public Buffer(uint capacity)
@@ -160,6 +180,9 @@ namespace Windows.Storage.Streams
         public uint Length { get; set; }
     }
 
+    /// <summary>
+    /// An open file that buffers are written to.
+    /// </summary>
     public interface IRandomAccessStream : IDisposable
     {
         Task<uint> WriteAsync(IBuffer buffer);

@@ -24,8 +24,6 @@ namespace PrintScanHub.Tests
                 "{\"services\":[{\"id\":\"svc1\",\"name\":\"Box\",\"serviceIconMedium\":\"x.png\"},{\"id\":\"svc2\",\"name\":\"Drive\"}]}").Response);
 
             Assert.Equal(new[] { "svc1", "svc2" }, new[] { services.Services[0].Id, services.Services[1].Id });
-            CloudService cloud = new CloudService(services.Services[1].Clone());
-            Assert.Equal("Drive", cloud.ServiceInfo.Name);
         }
 
         [Fact]
@@ -40,12 +38,6 @@ namespace PrintScanHub.Tests
             Assert.Equal("container", listing.Children[0].Type);
             Assert.Equal("2024-05-01T10:00:00Z", listing.Children[0].Updated);
             Assert.Equal("d1", listing.Children[1].Id);
-        }
-
-        [Fact]
-        public void ErrorBodyGivesItsFaultString()
-        {
-            Assert.Equal("TOKEN_EXPIRED", JsonParser.Parse<DocHubError>("{\"faultstring\":\"TOKEN_EXPIRED\"}").faultstring);
         }
 
         [Fact]

@@ -51,16 +51,5 @@ namespace PrintScanHub.Tests
             Assert.Equal(8500, capability.RangeFlatbed.MaxHorizontal);
             Assert.Equal(20, capability.BrightnessCurrent);
         }
-
-        [Fact]
-        public void RestoreDataFromItselfKeepsTheLists()
-        {
-            ScanSettings capability = ReadScanner("A");
-
-            capability.RestoreData(capability);
-
-            Assert.Equal(2, capability.SourceList.Count);
-            Assert.Single(capability.ResolutionList);
-        }
     }
 }

@@ -10,8 +10,11 @@ namespace PrintScanHub.Common
     /// </summary>
     public static class VariablePointForPackage
     {
-        public const string FILE_NAME = "VariablePoint.txt";
+        private const string FILE_NAME = "VariablePoint.txt";
 
+        /// <summary>
+        /// The result of GetValue.
+        /// </summary>
         public enum ERROR_STATE
         {
             NONE,

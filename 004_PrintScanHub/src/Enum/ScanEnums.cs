@@ -67,6 +67,9 @@ namespace PrintScanHub.Enum
         FLIP_VERTICAL
     }
 
+    /// <summary>
+    /// The kind of an edit of a scanned page.
+    /// </summary>
     public enum EDIT_TYPE
     {
         ROTATE,

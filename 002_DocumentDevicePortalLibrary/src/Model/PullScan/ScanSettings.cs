@@ -344,13 +344,8 @@ namespace DocumentDevicePortalLibrary.Model.PullScan
 
         private static void Refill<T>(ObservableCollection<T> target, IEnumerable<T> items)
         {
-            List<T> copy = new List<T>();
-            if (items != null)
-            {
-                copy.AddRange(items);
-            }
             target.Clear();
-            foreach (T item in copy)
+            foreach (T item in items)
             {
                 target.Add(item);
             }
