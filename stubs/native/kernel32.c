@@ -1,11 +1,10 @@
 /* Stand-in for kernel32.dll's GetNativeSystemInfo, the one kernel32 call on the cloud tests' path
  * (004 BaseCloudAccess's constructor, through NativeMethods, to name the processor architecture
- * in the device id). It describes this machine: the architecture from uname, the page size and
- * processor count from sysconf. */
+ * in the device id). It gives this machine's architecture, from uname; the rest of the record,
+ * which the caller does not read, stays zero. */
 #include <stdint.h>
 #include <string.h>
 #include <sys/utsname.h>
-#include <unistd.h>
 
 /* SYSTEM_INFO as BaseCloudAccess.SYSTEM_INFO lays it out (sequential, natural alignment). */
 typedef struct
@@ -34,7 +33,6 @@ typedef struct
 void GetNativeSystemInfo(SYSTEM_INFO *info)
 {
     struct utsname name;
-    long cpus = sysconf(_SC_NPROCESSORS_ONLN);
     memset(info, 0, sizeof *info);
     info->wProcessorArchitecture = ARCH_UNKNOWN;
     if (uname(&name) == 0)
@@ -50,8 +48,4 @@ void GetNativeSystemInfo(SYSTEM_INFO *info)
         else if (!strcmp(name.machine, "ia64"))
             info->wProcessorArchitecture = ARCH_IA64;
     }
-    info->dwPageSize = (uint32_t)sysconf(_SC_PAGESIZE);
-    info->dwAllocationGranularity = 65536;
-    info->dwNumberOfProcessors = cpus > 0 ? (uint32_t)cpus : 1;
-    info->dwActiveProcessorMask = cpus >= (long)(8 * sizeof(uintptr_t)) ? ~(uintptr_t)0 : (((uintptr_t)1 << info->dwNumberOfProcessors) - 1);
 }

@@ -10,14 +10,11 @@ namespace DocumentDevicePortalLibrary.Entities
             this.Width = width;
             this.Height = height;
             this.PageName = pageName;
-            this.PageNameDisplay = pageNameDisplay;
             this.WidthPixel = widthPixel;
             this.HeightPixel = heightPixel;
         }
 
         public string PageName { get; set; }
-
-        public string PageNameDisplay { get; set; }
 
         /// <summary>
         /// Width in inches.

@@ -10,7 +10,6 @@ namespace DocumentDevicePortalLibrary.ViewModel
         #region Fields
 
         private string m_Title;
-        private Visibility m_TitleVisibility;
         private bool m_IsEnableImportantNotice;
         private bool m_IsEnableMain = true;
         private string m_Foreground;
@@ -27,16 +26,6 @@ namespace DocumentDevicePortalLibrary.ViewModel
             {
                 m_Title = value;
                 OnPropertyChanged("Title");
-            }
-        }
-
-        public Visibility TitleVisibility
-        {
-            get { return m_TitleVisibility; }
-            set
-            {
-                m_TitleVisibility = value;
-                OnPropertyChanged("TitleVisibility");
             }
         }
 
@@ -88,7 +77,6 @@ namespace DocumentDevicePortalLibrary.ViewModel
         public MainWindowViewModel(string title, Visibility titleVisibility)
         {
             this.Title = title;
-            this.TitleVisibility = titleVisibility;
         }
     }
 }

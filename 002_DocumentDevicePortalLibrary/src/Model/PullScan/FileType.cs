@@ -9,7 +9,6 @@ namespace DocumentDevicePortalLibrary.Model.PullScan
         {
             this.SaveAsFileType = saveAsFileType;
             this.DisplayNameFileType = displayNameFileType;
-            this.IsOnlyPdf = mIsOnlyPdf;
             this.IsEnabled = mIsEnabled;
         }
 
@@ -22,8 +21,6 @@ namespace DocumentDevicePortalLibrary.Model.PullScan
         /// Name shown for the type, e.g. "PDF".
         /// </summary>
         public string DisplayNameFileType { get; private set; }
-
-        public bool IsOnlyPdf { get; private set; }
 
         public bool IsEnabled { get; private set; }
     }
