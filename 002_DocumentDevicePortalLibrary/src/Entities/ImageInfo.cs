@@ -1,4 +1,3 @@
-using System.Windows.Media;
 using DocumentDevicePortalLibrary.Common;
 
 namespace DocumentDevicePortalLibrary.Entities
@@ -138,9 +137,9 @@ namespace DocumentDevicePortalLibrary.Entities
         private double _scaleY = 1;
 
         /// <summary>
-        /// The picture shown for the page.
+        /// The picture shown for the page (a WPF ImageSource; this library holds no WPF reference).
         /// </summary>
-        public ImageSource ImgSource
+        public object ImgSource
         {
             get { return this._imgSource; }
             set
@@ -149,12 +148,12 @@ namespace DocumentDevicePortalLibrary.Entities
                 this.OnPropertyChanged("ImgSource");
             }
         }
-        private ImageSource _imgSource;
+        private object _imgSource;
 
         /// <summary>
         /// The picture of the page as scanned.
         /// </summary>
-        public ImageSource ImgSourceOriginal
+        public object ImgSourceOriginal
         {
             get { return this._imgSourceOriginal; }
             set
@@ -163,7 +162,7 @@ namespace DocumentDevicePortalLibrary.Entities
                 this.OnPropertyChanged("ImgSourceOriginal");
             }
         }
-        private ImageSource _imgSourceOriginal;
+        private object _imgSourceOriginal;
 
         #endregion
 
