@@ -15,13 +15,6 @@ namespace NetAccessLibrary
         public const string DLL_UTILITY = "NetAccessLib.dll";
 
         /// <summary>
-        /// Checks that the device at IpAddress answers to community; gives the SNMP version it
-        /// answered with and its access type (1 NB device, 2 OB device).
-        /// </summary>
-        [DllImport(DLL_UTILITY, BestFitMapping = false, ThrowOnUnmappableChar = true)]
-        public static extern bool PiCheckConnectPrinter(string IpAddress, string community, int SNMPVersion, ref int resultVersion, ref int AccessDeviceType);
-
-        /// <summary>
         /// ネットワークプリンターのステータスリストを取得し、文字列に入れて返却する。
         /// </summary>
         ///<Date>2021/08/23</Date>

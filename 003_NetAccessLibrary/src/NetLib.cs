@@ -12,11 +12,6 @@ namespace NetAccessLibrary
     /// <CreateDate>2021/08/22</CreateDate>
     public class NetLib
     {
-        public static bool PiCheckConnectPrinter(string IpAddress, string community, int SNMPVersion, ref int resultVersion, ref int AccessDeviceType)
-        {
-            return NativeMethods.PiCheckConnectPrinter(IpAddress, community, SNMPVersion, ref resultVersion, ref AccessDeviceType);
-        }
-
         public static bool PiGetListStatus(string ipAddress, string communityName, StringBuilder lstStatus, int VersionSNMP)
         {
             // lstStatus is marshalled as a Unicode buffer, unlike the other entry points which use

@@ -146,6 +146,9 @@ namespace PrintScanHub.Tests
             access.SetTokenInfo(new CloudTokenInfo("unknown-token", "unknown-refresh-token"));
             LeiaException failed = await Assert.ThrowsAsync<LeiaException>(() => access.GetServicesAsync(null));
             Assert.Equal(Enum.LIEA_ERROR_CODE.REFRESH_TOKEN_FAILD, failed.ErrorCode);
+            // An upload of a scan then ends in the status that the scan page answers.
+            Assert.Equal(Enum.SAVE_IMAGE_STATUS.REFRESH_TOKEN_FAILD, await PrintScanHub.Controller.PullScan.SaveFactory.SaveImageFromCloud(
+                access, "Drive", "/Scans", Path.Combine(m_Folder, "scan.pdf"), new System.Threading.CancellationTokenSource()));
         }
 
         [Fact]

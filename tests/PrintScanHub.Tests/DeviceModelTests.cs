@@ -106,7 +106,7 @@ namespace PrintScanHub.Tests
             printManager.Devices.Add(Printer("MFP Print", Ip("10.0.0.1")));
             printManager.Devices.Add(Printer("Other", Ip("10.0.0.2")));
             var scanManager = new FakeScanManager();
-            scanManager.Devices.Add(new LogicalDevice(DeviceType.None, "MFP Scan", null, Ip("10.0.0.1"), "wia-1", "2"));
+            scanManager.Devices.Add(new LogicalDevice(DeviceType.None, "Hall Scan", null, Ip("10.0.0.1"), "wia-1", "2"));
             var list = new DeviceList(printManager, scanManager, null);
 
             await list.Update();
@@ -114,6 +114,8 @@ namespace PrintScanHub.Tests
             Assert.Equal(2, list.Devices.Count);
             PhysicalDevice mfp = list.Devices.Single(n => n.RelatedLogicalDevices.Count == 2);
             Assert.Equal("MFP Print", mfp.DisplayName);
+            // The scanner sorts first; the status pieces read the printer at [0].
+            Assert.Equal("MFP Print", mfp.RelatedLogicalDevices[0].Name);
             Assert.Equal(DeviceFunction.MFP, mfp.DeviceFunction);
             Assert.Equal("wia-1", mfp.TargetScanner.DeviceId);
             Assert.Equal("10.0.0.1", mfp.PhysicalDeviceID);

@@ -102,17 +102,22 @@ namespace PrintScanHub.Tests
         public async Task JobListCancelAndHistory()
         {
             DateTime start = DateTime.Now.AddMinutes(-30);
-            LogicalDevice dev = NetworkPrinter("127.0.1.3", "PSH Tests Job Printer",
+            LogicalDevice printer = NetworkPrinter("fd00::103", "PSH Tests Job Printer",
                 "1.3.6.1.4.1.253.8.59.16.1.1.4.150.1 x " + DateAndTime(start),
                 "1.3.6.1.4.1.253.8.59.16.1.1.4.150.2 x " + DateAndTime(start.AddMinutes(5)));
+            // The job page's cancel setup (ManagementInfo.InitializeJobCancelCtrl) reads an IPv6
+            // printer through a device of its own on the target's port.
+            PhysicalDevice target = new PhysicalDevice(new List<LogicalDevice>() { printer }, null, null, null, null);
+            LogicalDevice dev = new LogicalDevice(DeviceType.PRINT, printer.Name, "", target.getPortInfo(), "", "", "");
+            string ipAddress = target.getIpAddress();
             string community;
             int version = 0;
             Assert.True(new Connection_Net().SetTargerPrinter(dev, out community, ref version));
 
             PrintJobListMibAccess access = new PrintJobListMibAccess();
-            access.GetJobOid(version, "127.0.1.3", community, string.Empty);
-            Assert.Equal("1.3.6.1.4.1.253.8.59.6.1.1.3.150.1", access.GetJobOid(version, "127.0.1.3", community, "1234.5001"));
-            string oid = access.GetJobOid(version, "127.0.1.3", community, "1234.5002");
+            access.GetJobOid(version, ipAddress, community, string.Empty);
+            Assert.Equal("1.3.6.1.4.1.253.8.59.6.1.1.3.150.1", access.GetJobOid(version, ipAddress, community, "1234.5001"));
+            string oid = access.GetJobOid(version, ipAddress, community, "1234.5002");
             Assert.Equal("1.3.6.1.4.1.253.8.59.6.1.1.3.150.2", oid);
 
             string monitor = Settings.Default.IsMonitorPrintJob;

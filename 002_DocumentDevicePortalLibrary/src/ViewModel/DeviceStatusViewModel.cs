@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Threading.Tasks;
 using DocumentDevicePortalLibrary.Common;
+using DocumentDevicePortalLibrary.Entities;
 using DocumentDevicePortalLibrary.Model.Device;
 
 namespace DocumentDevicePortalLibrary.ViewModel
@@ -13,6 +15,14 @@ namespace DocumentDevicePortalLibrary.ViewModel
         private bool m_IsEnableRefresh = true;
 
         public PhysicalDevice Device { get; private set; }
+
+        /// <summary>
+        /// The toner and tray rows of the device (PhysicalDevice.Printer is a field, which a view cannot bind).
+        /// </summary>
+        public List<DetailStatus> DetailStatus
+        {
+            get { return this.Device.Printer.DetailStatus; }
+        }
 
         public string Status
         {
@@ -48,6 +58,7 @@ namespace DocumentDevicePortalLibrary.ViewModel
             await this.Device.UpdateStatus(true, false, true);
             this.Status = this.Device.Printer.Status;
             OnPropertyChanged("Device");
+            OnPropertyChanged("DetailStatus");
         }
     }
 }

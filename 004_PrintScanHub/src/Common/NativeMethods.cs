@@ -113,6 +113,12 @@ namespace PrintScanHub.Common
         [return: MarshalAs(UnmanagedType.U1)]
         public static extern bool IsJobClientIdPerUser(String jcid);
 
+        //UTILITY.dll
+        public const System.String DLL_UTILITY = "NetAccessLib.dll";
+
+        [DllImport(DLL_UTILITY, BestFitMapping = false, ThrowOnUnmappableChar = true)]
+        public static extern bool PiCheckConnectPrinter(string IpAddress, string  community, int SNMPVersion, ref int resultVersion, ref int AccessDeviceType);
+
         //WIA.dll - ScanDocument Thread
         [DllImport(DLL_WIA, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Auto)]
         public static extern bool ScanDocument_V2(Controller.DataObject.WIAScanData scanData);
@@ -482,6 +488,12 @@ namespace PrintScanHub.Common
 
         [DllImport("winspool.drv", SetLastError = true, ExactSpelling = true, CallingConvention = CallingConvention.StdCall)]
         public static extern bool ClosePrinter(int hPrinter);
+
+        [DllImport("winspool.drv", SetLastError = true, ExactSpelling = true, CallingConvention = CallingConvention.StdCall)]
+        public static extern bool ClosePrinter(IntPtr hPrinter);
+
+        [DllImport("winspool.drv", SetLastError = true, ExactSpelling = true, CallingConvention = CallingConvention.StdCall)]
+        public static extern bool FindClosePrinterChangeNotification(IntPtr hChange);
 
         /// <summary>
         /// A failure returns INVALID_HANDLE_VALUE (-1), not zero.

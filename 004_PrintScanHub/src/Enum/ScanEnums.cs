@@ -104,7 +104,7 @@ namespace PrintScanHub.Enum
         OUT_OF_MEMORY,
         SCAN_NAME_TOO_LARGE,
         REFRESH_TOKEN_FAILD,
-        LOGOUT,
+        LOGOUT = REFRESH_TOKEN_FAILD,
         UPLOAD_ERROR,
         UPLOAD_OTHER,
         UPLOAD_SERVER_ERROR,

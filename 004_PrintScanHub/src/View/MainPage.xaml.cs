@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 
 namespace PrintScanHub.View
 {
@@ -26,6 +27,9 @@ namespace PrintScanHub.View
             this.DataContext = mainPageViewModel;
 
             DeviceListViewModel devicesViewModel = mainPageViewModel.DeviceListVM;
+            // The device list is refilled off the UI thread; this lets the device ListView read
+            // it under a private lock object.
+            BindingOperations.EnableCollectionSynchronization(devicesViewModel.DeviceList.Devices, new object());
 
             // The handlers are static system events; each MainPage created adds another
             // subscription.

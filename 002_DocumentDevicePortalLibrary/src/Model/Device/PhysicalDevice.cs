@@ -140,7 +140,7 @@ namespace DocumentDevicePortalLibrary.Model.Device
         public PhysicalDevice(List<LogicalDevice> relatedLogicalDevices, IPrintManager printManager, IScanManager scanManager,
             IScanIconSettings scanIconSettings, ImportantNoticeList importantNoticeList)
         {
-            this.RelatedLogicalDevices = relatedLogicalDevices;
+            this.RelatedLogicalDevices = relatedLogicalDevices.OrderBy(n => IsScanner(n)).ToList();
             this.m_PrintManager = printManager;
             this.m_ScanIconSettings = scanIconSettings;
             this.m_ImportantNoticeList = importantNoticeList;

@@ -170,7 +170,7 @@ namespace PrintScanHub.Controller.Device
                     int deviceType = 0;
                     try
                     {
-                        result = NetLib.PiCheckConnectPrinter(szIn_Address, community, nSNMPVersion, ref version, ref deviceType);
+                        result = NativeMethods.PiCheckConnectPrinter(szIn_Address, community, nSNMPVersion, ref version, ref deviceType);
                         __resultVersion = version;
                         __AccessDeviceType = deviceType;
                     }

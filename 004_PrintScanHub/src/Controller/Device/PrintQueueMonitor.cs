@@ -131,9 +131,15 @@ namespace PrintScanHub.Controller.Device
                 m_WaitHandle = null;
             }
 
+            if (m_ChangeHandle != IntPtr.Zero && m_ChangeHandle != new IntPtr(-1))
+            {
+                NativeMethods.FindClosePrinterChangeNotification(m_ChangeHandle);
+                m_ChangeHandle = IntPtr.Zero;
+            }
+
             if (m_PrinterHandle != IntPtr.Zero)
             {
-                NativeMethods.ClosePrinter(m_PrinterHandle.ToInt32());
+                NativeMethods.ClosePrinter(m_PrinterHandle);
                 m_PrinterHandle = IntPtr.Zero;
             }
         }

@@ -81,7 +81,7 @@ namespace PrintScanHub.View.UserControls
 
             // A throwaway print device built from the target's name, icon and address, used only
             // so SetTargerPrinter can fill in community, SNMP version and access type.
-            LogicalDevice _tempLIOnCurrentPrinter = new LogicalDevice(DeviceType.PRINT, mgrInfo.DeviceName, iconUriString, new PortInfo(mgrInfo.TargetDevice.getPortInfo().Porttype, ipAddress, null, null, ""), "", "", "");
+            LogicalDevice _tempLIOnCurrentPrinter = new LogicalDevice(DeviceType.PRINT, mgrInfo.DeviceName, iconUriString, mgrInfo.TargetDevice.getPortInfo(), "", "", "");
             // community is an out value and VersionSNMP a ref value; both are read by every later
             // GetJobOid and SetJobCancel call.
             setup.SetTargerPrinter(_tempLIOnCurrentPrinter, out community, ref VersionSNMP);
