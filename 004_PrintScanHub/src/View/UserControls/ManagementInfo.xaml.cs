@@ -79,7 +79,7 @@ namespace PrintScanHub.View.UserControls
             community = string.Empty;
             var iconUriString = mgrInfo.TargetDevice.iconUri == null ? "" : mgrInfo.TargetDevice.iconUri.ToString();
 
-            // A throwaway print device built from the target's name, icon and address, used only
+            // A throwaway print device built from the target's name, icon and port, used only
             // so SetTargerPrinter can fill in community, SNMP version and access type.
             LogicalDevice _tempLIOnCurrentPrinter = new LogicalDevice(DeviceType.PRINT, mgrInfo.DeviceName, iconUriString, mgrInfo.TargetDevice.getPortInfo(), "", "", "");
             // community is an out value and VersionSNMP a ref value; both are read by every later
