@@ -1,5 +1,6 @@
 using DocumentDevicePortalLibrary.Common;
 using PrintScanHub.Common;
+using PrintScanHub.Controller;
 using PrintScanHub.Controller.DataObject;
 using System;
 using System.Collections.Generic;
@@ -33,26 +34,7 @@ namespace PrintScanHub
                 AllDeviceJobInfoDictionary = new Dictionary<string, JobInfo>();
             }
 
-            try
-            {
-                StringBuilder bufFindFileName = new StringBuilder(256);
-                while (NativeMethods.JMLIBIF_FindFile(bufFindFileName, bufFindFileName.Capacity))
-                {
-                    IntPtr refPointer = NativeMethods.JMLIBIF_ReadAndDelete(bufFindFileName.ToString());
-                    if (refPointer == IntPtr.Zero)
-                    {
-                        Logger.WriteError("Failed JMLIBIF_ReadAndDelete.");
-                        continue;
-                    }
-
-                    UpdateJobInfoDictionary(refPointer, AllDeviceJobInfoDictionary);
-                    NativeMethods.JMLIBIF_FreePrinterInfo(refPointer);
-                }
-            }
-            catch (Exception ex)
-            {
-                Logger.WriteError(ex);
-            }
+            PrintJobListMibAccess.UpdateJobInfoDictionary(AllDeviceJobInfoDictionary);
         }
 
         /// <summary>

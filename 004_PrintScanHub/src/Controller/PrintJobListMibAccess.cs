@@ -863,7 +863,7 @@ namespace PrintScanHub.Controller
         /// </summary>
         /// <param name="JobInfoDictionary"></param>
         /// <returns>更新データの有無</returns>
-        protected bool UpdateJobInfoDictionary(Dictionary<string, JobInfo> JobInfoDictionary)
+        protected internal static bool UpdateJobInfoDictionary(Dictionary<string, JobInfo> JobInfoDictionary)
         {
             // データ更新フラグ
             bool blUpdateFlag = false;
