@@ -258,7 +258,7 @@ namespace DocumentDevicePortalLibrary.Model.CloudService
             // JWTのペイロード作成
             string p = SignedJWT2.ToJSONString(typeof(Payload), new Payload
             {
-                exp = (DateTime.Now.AddSeconds(60) - new DateTime(1970, 1, 1)).Ticks / TimeSpan.TicksPerSecond,
+                exp = (DateTime.UtcNow.AddSeconds(60) - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).Ticks / TimeSpan.TicksPerSecond,
                 sub = ClientID,
                 aud = ServerURL + @":443" + PartOfAccessTokenURL,
                 iss = @"http://localhost"
