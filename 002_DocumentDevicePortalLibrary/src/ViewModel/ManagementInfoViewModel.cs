@@ -480,13 +480,19 @@ namespace DocumentDevicePortalLibrary.ViewModel
                 this.StatusInfoState = StatusInfo_State.OnUpdatingByManual;
             }
             Logger.WriteInfo("UpdateStatus Dimout Refresh Button :{0}", device.DisplayName);
-            await UpdateInBackground(device, callFromManagement, bPrintProcessingUpdate);
-            lock (this.updateLock)
+            try
             {
-                // Reached only if the update completes; an exception leaves the state at
-                // OnUpdatingByManual.
-                this.StatusInfoState = StatusInfo_State.AfterUpdating;
-                Logger.WriteInfo("UpdateStatus Enable Refresh Button :{0}", device.DisplayName);
+                await UpdateInBackground(device, callFromManagement, bPrintProcessingUpdate);
+            }
+            finally
+            {
+                lock (this.updateLock)
+                {
+                    // Reached whether or not the update completes, so the refresh button is
+                    // enabled again.
+                    this.StatusInfoState = StatusInfo_State.AfterUpdating;
+                    Logger.WriteInfo("UpdateStatus Enable Refresh Button :{0}", device.DisplayName);
+                }
             }
         }
 
