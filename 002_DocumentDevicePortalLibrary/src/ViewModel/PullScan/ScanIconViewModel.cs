@@ -99,10 +99,9 @@ namespace DocumentDevicePortalLibrary.ViewModel.PullScan
         {
             try
             {
-                // Either argument may be null and still pass this check, and both are dereferenced
-                // in the loop; the resulting exception lands in the catch below and leaves the
-                // list partly filled.
-                if (listScanner != null || targetScan != null)
+                // Both arguments are dereferenced in the loop, so the load runs only when both
+                // are given.
+                if (listScanner != null && targetScan != null)
                 {
                     // Clears first so a full load replaces the list, and the selection is set only
                     // when the target appears in the new list.
@@ -147,7 +146,7 @@ namespace DocumentDevicePortalLibrary.ViewModel.PullScan
         {
             try
             {
-                if (listScanner != null || targetScan != null)
+                if (listScanner != null && targetScan != null)
                 {
                     int count = this.ListScanIcon.Count;
                     // Walks backwards so removing an item does not shift the indexes still to be
