@@ -211,7 +211,7 @@ namespace PrintScanHub.Assets.Style.Common
                     }
 
                     // 3. get a first job
-                    PrintJob firstJob = reOrder.FirstOrDefault();
+                    PrintJob firstJob = reOrder.FirstOrDefault() ?? jobOrder.Last();
 
                     // 4. notify the first job
                     img = GetIconKind(firstJob.IconKind);
