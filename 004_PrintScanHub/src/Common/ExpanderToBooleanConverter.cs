@@ -7,9 +7,9 @@ namespace PrintScanHub.Common
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // Reference equality, not Equals: a boxed value or a separately created equal string
-            // compares false.
-            return value == parameter;
+            // Value equality via Equals: a boxed value or a separately created equal string
+            // compares true.
+            return Equals(value, parameter);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
