@@ -108,6 +108,7 @@ namespace PrintScanHub.Tests
         {
             AuthResult result = await SignIn();
             Assert.Equal(Enum.LIEA_LOGIN_ERROR_CODE.SUCCESS, result.ValidateAccessToken());
+            Assert.Equal(Enum.LIEA_LOGIN_ERROR_CODE.OTHER_ERROR, new AuthResult("{\"error\":\"access_denied\"}").ValidateAccessToken());
 
             CloudAccess cloudAccess = new CloudAccess(new LeiaAccess());
             CloudContext.Current.Settings.BaseClouldPath = m_Host.BaseUrl;

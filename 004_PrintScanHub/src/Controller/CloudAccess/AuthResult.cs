@@ -75,7 +75,8 @@ namespace PrintScanHub.Controller.CloudAccess
                 if (resultString != null)
                 {
                     string errorMsg = (resultString[Constants.ERROR_JSON_ERROR]);
-                    string errorMsgDescription = (resultString[Constants.ERROR_JSON_ERROR_DESCRIPTION]);
+                    string errorMsgDescription = null;
+                    resultString.TryGetValue(Constants.ERROR_JSON_ERROR_DESCRIPTION, out errorMsgDescription);
                     if (errorMsg.Equals(Constants.VALUE_ERROR_SETTINGS))
                     {
                         return Enum.LIEA_LOGIN_ERROR_CODE.SETTINGS_ERROR;
@@ -83,7 +84,7 @@ namespace PrintScanHub.Controller.CloudAccess
 
                     // The authentication-method-changed case needs both the error and its
                     // description to equal the same server-error value.
-                    if (errorMsg.Equals(Constants.VALUE_SERVER_ERROR) && errorMsgDescription.Equals(Constants.VALUE_SERVER_ERROR))
+                    if (errorMsg.Equals(Constants.VALUE_SERVER_ERROR) && String.Equals(errorMsgDescription, Constants.VALUE_SERVER_ERROR))
                     {
                         return Enum.LIEA_LOGIN_ERROR_CODE.LOGIN_AUTHEN_METHOD_CHANGED;
                     }
