@@ -223,6 +223,12 @@ namespace PrintScanHub.Tests
 
             Assert.Equal((int)Enum.LIEA_ERROR_CODE.NO_ERROR, result.ErrorCode);
             Assert.Equal(PdfBytes, File.ReadAllBytes(path + "\\" + "a.pdf"));
+
+            // A folder where the file goes cannot be written: the user is told so.
+            File.Delete(path + "\\" + "a.pdf");
+            Directory.CreateDirectory(path + "\\" + "a.pdf");
+            result = await Task.Run(() => downloadCtrl.StartDownload(document, "a.pdf", new System.Threading.CancellationTokenSource()));
+            Assert.Equal((int)Enum.LIEA_ERROR_CODE.UNAUTHORIZED_LOCAL, result.ErrorCode);
         }
 
         [Fact]

@@ -761,9 +761,9 @@ namespace PrintScanHub.Controller.CloudAccess
                 // the file content itself, not JSON.
                 var readContentTaskResult = GetDocumentTask(taskID, tokenSource);
 
-                if (!readContentTaskResult.Result.IsSuccess)
+                if (!(await readContentTaskResult).IsSuccess)
                 {
-                    downloadResult = await ParseToDocumentError(readContentTaskResult.Result);
+                    downloadResult = await ParseToDocumentError(await readContentTaskResult);
                     return downloadResult;
                 }
 
@@ -843,8 +843,8 @@ namespace PrintScanHub.Controller.CloudAccess
                     }
                 );
                 // Keep this order. Waiting on contentDownloadTask first would find it still null.
-                continuationTask.Wait();
-                contentDownloadTask.Wait();
+                await continuationTask;
+                await contentDownloadTask;
                 return downloadResult;
             }
             catch (LeiaException lex)
