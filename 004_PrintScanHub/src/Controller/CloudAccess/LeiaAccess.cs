@@ -289,12 +289,21 @@ namespace PrintScanHub.Controller.CloudAccess
                         
                         //reset request credentials
                         ti1 = GetTokenInfo();
+                        webRequest = (HttpWebRequest)WebRequest.Create(webRequest.RequestUri);
+                        if (CloudContext.Current.Proxy != null)
+                        {
+                            webRequest.Proxy = CloudContext.Current.Proxy;
+                        }
+                        webRequest.Method = Constants.METHOD_POST;
+                        webRequest.ContentType = Constants.MULTIPART_BOUDARY + Constants.BOUNDARY;
+                        webRequest.Accept = Constants.ACCEPT_ALL;
 						if (ti1 != null)
 						{
 							webRequest.Headers["Authorization"] = "Bearer " + ti1.AccessToken;
 						}
 						//retry
 						await UploadImage(webRequest, postData, imageName, filePath, subject, tokenSource);
+						return;
                     }
                     Logger.WriteError(webEx);
                     // Using "throw ex" resets the stack trace, and the same pattern repeats in the
