@@ -266,20 +266,27 @@ namespace PrintScanHub.Controller.Device
 
         private async static void UpdateAllDevice()
         {
-            if (DummyMethod.IsSupportDummyDevice())
+            try
             {
-                DummyMethod.CreateInstance();
-            }
-            await App.MainPageViewModel.DeviceListVM.DeviceList.UpdateAllDeviceStatus(false, false);
+                if (DummyMethod.IsSupportDummyDevice())
+                {
+                    DummyMethod.CreateInstance();
+                }
+                await App.MainPageViewModel.DeviceListVM.DeviceList.UpdateAllDeviceStatus(false, false);
 
-            if (ManagementWindow.IsShowWindow)
-            {
-                UpdateManagementWindow(false);
-            }
+                if (ManagementWindow.IsShowWindow)
+                {
+                    UpdateManagementWindow(false);
+                }
 
-            if (View.UserControls.DeviceStatusWindow.ShowDeviceStatus)
+                if (View.UserControls.DeviceStatusWindow.ShowDeviceStatus)
+                {
+                    await View.UserControls.DeviceStatusWindow.deviceStatusViewModel.Update();
+                }
+            }
+            catch (Exception ex)
             {
-                await View.UserControls.DeviceStatusWindow.deviceStatusViewModel.Update();
+                Logger.WriteError(ex);
             }
         }
 
