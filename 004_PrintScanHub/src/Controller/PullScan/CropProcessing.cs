@@ -22,6 +22,7 @@ namespace PrintScanHub.Controller.PullScan
 
         public string SaveImageTemp(ImageInfo ImgInfo)
         {
+            var previousEdit = ImgInfo.PathImageEdit;
             try
             {
                 var fileCurrent = string.Empty;
@@ -50,7 +51,8 @@ namespace PrintScanHub.Controller.PullScan
 
                 var code = CropImage(fileCurrent, ImgInfo.PathImageEdit);
 
-                // A native result of 1 means success; any other result returns the original path.
+                // A native result of 1 means success; any other result returns the image as it
+                // was before this edit.
                 if (code == 1 && isEdited)
                 {
                     File.Delete(fileCurrent);
@@ -64,11 +66,13 @@ namespace PrintScanHub.Controller.PullScan
                     return ImgInfo.PathImageEdit;
                 }
 
-                return ImgInfo.PathImageOriginal;
+                ImgInfo.PathImageEdit = previousEdit;
+                return fileCurrent;
             }
             catch (Exception exception)
             {
                 Logger.WriteError(exception);
+                ImgInfo.PathImageEdit = previousEdit;
                 return ImgInfo.PathImageOriginal;
             }
         }
