@@ -137,6 +137,10 @@ namespace PrintScanHub.Tests
             Assert.Equal(rotated, new RotateProcessing().SaveImageTemp(page));
             Assert.Equal(new[] { 34, 44 }, PngSize(rotated));
             Assert.False(File.Exists(Path.Combine(m_Folder, "1AA.png")));
+
+            // An edit that turns nothing keeps the earlier edit.
+            page.Angle = 0;
+            Assert.Equal(rotated, new RotateProcessing().SaveImageTemp(page));
         }
 
         private SaveCtrl CreateSaveCtrl(bool isSaveSinglePage)

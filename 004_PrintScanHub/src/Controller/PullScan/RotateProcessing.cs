@@ -15,8 +15,8 @@ namespace PrintScanHub.Controller.PullScan
     {
         public string SaveImageTemp(ImageInfo ImgInfo)
         {
-            // Returns null only for a null ImgInfo; failures after this point return the original
-            // path.
+            // Returns null only for a null ImgInfo; a failed or empty edit returns the image as it
+            // was, and an exception returns the original path.
             if (ImgInfo == null)
             {
                 return null;
@@ -73,7 +73,8 @@ namespace PrintScanHub.Controller.PullScan
                     return ImgInfo.PathImageEdit;
                 }
 
-                return ImgInfo.PathImageOriginal;
+                ImgInfo.PathImageEdit = isEdited ? fileCurrent : null;
+                return fileCurrent;
             }
             catch (Exception exception)
             {
