@@ -183,7 +183,7 @@ namespace PrintScanHub.Controller.PullScan
             }
             try
             {
-                if (type.Equals("PDF"))
+                if (type.Equals("PDF") || type.Equals("TIFF"))
                 {
                     if (Controller.PullScan.SaveCtrl.SaveTokenSource.IsCancellationRequested)
                     {
