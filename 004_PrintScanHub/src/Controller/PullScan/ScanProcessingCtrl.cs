@@ -227,11 +227,15 @@ namespace PrintScanHub.Controller.PullScan
             {
                 Logger.WriteError(ex);
                 // On an access violation, listeners get a null image as the sign of failure. Other
-                // exception types are not caught here.
+                // exception types are only logged, so none escapes into the driver.
                 if (EventRaiseImageScan != null)
                 {
                     EventRaiseImageScan(null, null);
                 }
+            }
+            catch (Exception ex)
+            {
+                Logger.WriteError(ex);
             }
         }
 
