@@ -218,15 +218,14 @@ namespace PrintScanHub.Controller.PullScan
                             break;
                     }
 
-                    // The current page name is checked against the full base list, not the
-                    // filtered list, so a size that is out of range for the new source can stay
-                    // selected.
-                    var pagesize = scanDataOrginal.DocumentSizeBase.Where(entity => entity.PageName.Equals(this.m_ScanSetting.PageNameCurrent)).FirstOrDefault();
+                    // The current page name is checked against the filtered list, so a size that
+                    // is out of range for the new source is reset.
+                    var pagesize = this.m_ScanSetting.DocumentSizeList.Where(entity => entity.PageName.Equals(this.m_ScanSetting.PageNameCurrent)).FirstOrDefault();
 
                     if (pagesize == null)
                     {
                         // Falls back to the page name for the current locale when the stored name
-                        // is not in the base list.
+                        // is not in the list for the source.
                         this.m_ScanSetting.PageNameCurrent = Common.Utilities.GetPageNameFromLocale();
                     }
                 }
