@@ -146,6 +146,12 @@ namespace PrintScanHub.Tests
             Assert.Equal(PrintJobStatusDetail.cancelled, merged[0].StatusDetail);
             Assert.Equal("slides.pdf", merged[0].PrintDocumentName);
             Assert.Equal("Tray1", merged[0].AddressInfo);
+
+            // An address that the file lacks is kept from the device, so the job stays listed.
+            Assert.True(PrintJobFile.Write(devices, new List<PrintJob>() { new PrintJob() { JobClientID = "1234.5003", AddressInfo = string.Empty, JobTimeStart = start } }));
+            merged = PrintJobFile.Merge(devices, new List<PrintJob>() { new PrintJob() { JobClientID = "1234.5003", AddressInfo = "Tray2", JobTimeStart = start } });
+            File.Delete(history);
+            Assert.Equal("Tray2", merged.Single().AddressInfo);
         }
 
         /// <summary>

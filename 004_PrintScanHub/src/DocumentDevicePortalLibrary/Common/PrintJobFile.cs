@@ -69,10 +69,13 @@ namespace DocumentDevicePortalLibrary.Common
                         {
                             if (targetJob.JobClientID == fileJob.JobClientID)
                             {
-                                // AddressInfo is always taken from the file, even when it is empty
+                                // AddressInfo is taken from the file whenever it is not empty
                                 // there, unlike the other fields, which are only filled when the
                                 // device value is unknown or empty.
-                                targetJob.AddressInfo = fileJob.AddressInfo;
+                                if (!string.IsNullOrEmpty(fileJob.AddressInfo))
+                                {
+                                    targetJob.AddressInfo = fileJob.AddressInfo;
+                                }
                                 if(targetJob.StatusDetail == PrintJobStatusDetail.UNKNOWN)
                                 {
                                     targetJob.StatusDetail = fileJob.StatusDetail;
