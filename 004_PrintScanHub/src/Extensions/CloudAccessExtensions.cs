@@ -90,8 +90,7 @@ namespace PrintScanHub.Extensions
                             return true;
                         }
 
-                        // An empty faultstring is mapped to NETWORK_ERROR, so such a response is
-                        // reported here exactly like an unreachable server.
+                        // Any other classified code is reported as a server error response.
                         throw new LeiaException(ServerErrorResponseExceptionMessage, errorCode);
                     }
                 }
@@ -163,7 +162,7 @@ namespace PrintScanHub.Extensions
 
             // Compares only the media type, so parameters such as a charset in the Content-Type
             // header do not affect the match.
-            return cloudResponse.HttpResponse.Content.Headers.ContentType.MediaType == Constants.APP_JSON;
+            return cloudResponse.HttpResponse?.Content?.Headers?.ContentType?.MediaType == Constants.APP_JSON;
         }
 
         /// <summary>
@@ -197,11 +196,9 @@ namespace PrintScanHub.Extensions
             {
                 // construct the error code
                 var docHubError = JsonParser.Parse<DocHubError>(responseContentString);
-                // The faultstring only decides between two codes. An empty one gives NETWORK_ERROR
-                // and a non-empty one gives AccessSP_ERROR.
-                var errorCode = string.IsNullOrEmpty(docHubError.faultstring)
-                    ? Enum.LIEA_ERROR_CODE.NETWORK_ERROR
-                    : Enum.LIEA_ERROR_CODE.AccessSP_ERROR;
+                // An error body from the server gives AccessSP_ERROR, whether or not the
+                // faultstring is empty.
+                var errorCode = Enum.LIEA_ERROR_CODE.AccessSP_ERROR;
 
                 // convert the error code to a LIEA_ERROR_CODE
                 if (responseContentString.Contains(Constants.TOKEN_EXPIRED))
