@@ -68,6 +68,13 @@ namespace PrintScanHub.View
                         });
                     });
 
+                }
+                catch (Exception ex)
+                {
+                    DocumentDevicePortalLibrary.Common.Logger.WriteError(ex);
+                }
+                finally
+                {
                     this.Dispatcher.BeginInvoke((Action)(() =>
                     {
                         if (Common.SwitchPages.MWindow != null)
@@ -77,11 +84,6 @@ namespace PrintScanHub.View
 
                         messageLoadingDevice.Cancel();
                     }));
-
-                }
-                catch (Exception ex)
-                {
-                    DocumentDevicePortalLibrary.Common.Logger.WriteError(ex);
                 }
             });
             App.MakeAllJobInfoDictionary();
