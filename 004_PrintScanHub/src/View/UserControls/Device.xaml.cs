@@ -116,6 +116,8 @@ namespace PrintScanHub.View.UserControls
                 return;
             }
 
+            MessageLoadingDevice loadingMessage = null;
+            bool closeButtonDisabled = false;
             try
             {
                 Logger.WriteInfo(LogMessage.CLICK_BUTTON_REFRESH);
@@ -126,16 +128,18 @@ namespace PrintScanHub.View.UserControls
                     Logger.WriteInfo("Update device information when Refresh");
 
                     // The main window's close button is off during the update; if Update throws,
-                    // it is never turned back on.
+                    // it is turned back on in the finally.
                     if (SwitchPages.MWindow != null)
                     {
                         SwitchPages.MWindow.IsCloseButtonEnabled = false;
+                        closeButtonDisabled = true;
                     }
 
                     // update new printerlist
                     Utilities.CallPrintScanHubIcon();
 
                     var MessageLoadingDevice = new MessageLoadingDevice();
+                    loadingMessage = MessageLoadingDevice;
                     MessageLoadingDevice.ShowMessageTimeout();
 
                     await mainPageVM.Update(
@@ -146,6 +150,7 @@ namespace PrintScanHub.View.UserControls
                     App.MakeAllJobInfoDictionary();
 
                     MessageLoadingDevice.Cancel();
+                    loadingMessage = null;
 
                     // Reapplies the saved default, since the updated list may not carry the
                     // earlier default flag.
@@ -166,6 +171,14 @@ namespace PrintScanHub.View.UserControls
             }
             finally
             {
+                if (loadingMessage != null)
+                {
+                    loadingMessage.Cancel();
+                }
+                if (closeButtonDisabled && (SwitchPages.MWindow != null))
+                {
+                    SwitchPages.MWindow.IsCloseButtonEnabled = true;
+                }
                 this.btn_Refresh.IsEnabled = true;
                 this.btn_Refresh.Focus();
             }
