@@ -110,15 +110,24 @@ namespace PrintScanHub.View.UserControls
 
 		private async void Button_Click(object sender, RoutedEventArgs e)
 		{
-			// Refresh stays disabled during Update; if Update throws, IsEnableRefresh is never set
-			// back to true.
+			// Refresh stays disabled during Update; IsEnableRefresh is set back to true even if
+			// Update throws.
 			deviceStatusViewModel.IsEnableRefresh = false;
 
-			await deviceStatusViewModel.Update();
+			try
+			{
+				await deviceStatusViewModel.Update();
 
-			ShowMessage();
-
-			deviceStatusViewModel.IsEnableRefresh = true;
+				ShowMessage();
+			}
+			catch (Exception ex)
+			{
+				Logger.WriteError(ex);
+			}
+			finally
+			{
+				deviceStatusViewModel.IsEnableRefresh = true;
+			}
 			this.btn_Refresh.Focus();
 		}
 	}
