@@ -382,6 +382,8 @@ namespace PrintScanHub.View.UserControls
             }
             btn_Job_Cancel.IsEnabled = false;
             dtGr_jobList.IsEnabled = false;
+            PrintJob job = cancelJob;
+            PrintJobStatusDetail prevStatus = job.StatusDetail;
 
             try
             {
@@ -393,8 +395,8 @@ namespace PrintScanHub.View.UserControls
                 // current SNMP version.
                 string OID = pjlm.GetJobOid(VersionSNMP, ipAddress, community, cancelJob.JobClientID);
                 PrintJobStatusDetail result = await pjlm.SetJobCancel(OID, VersionSNMP);
-                // The grid is enabled again only on success; after an exception it stays disabled
-                // until a later reload.
+                // The grid is enabled again here on success, or in the catch block after an
+                // exception.
                 dtGr_jobList.IsEnabled = true;
                 // When job monitoring is "On", the monitor is expected to refresh the list, so a
                 // manual refresh runs only when it is off. A null sender is fine here because the
@@ -407,6 +409,9 @@ namespace PrintScanHub.View.UserControls
             catch (Exception ex)
             {
                 Logger.WriteError(@"btn_Job_Cancel_Click Error: {0}", ex.Message);
+                job.StatusDetail = prevStatus;
+                dtGr_jobList.IsEnabled = true;
+                RefreshButton_Click(null, null);
             }
             
         }
