@@ -709,7 +709,7 @@ namespace PrintScanHub.View.UserControls
             int sourceIndex = scanViewModel.capability.SourceCurrent.Index;
             // Source index 0 keeps IsScanning true, which hides the page counter overlay. Any
             // other source shows the counter, starting at page 1, and code 120 advances it.
-            scanViewModel.IsScanning = sourceIndex != 0;
+            scanViewModel.IsScanning = sourceIndex == 0;
             if (sourceIndex != 0)
             {
                 scanViewModel.IsScanning = false;
@@ -1627,6 +1627,7 @@ namespace PrintScanHub.View.UserControls
 
         private async void SaveFile(string[] arrayInputPath)
         {
+            bool isSaved = false;
             try
             {
                 // null comes from CreateListFilePath failing. Both null and empty end in the
@@ -1636,6 +1637,7 @@ namespace PrintScanHub.View.UserControls
                     var errorCode = saveCtrl.SaveImage(arrayInputPath);
                     await errorCode;
                     Utilities.progressDialog.RequestClose();
+                    isSaved = errorCode.Result == Enum.SAVE_IMAGE_STATUS.SAVE_SCAN_SUCCESS;
                     ShowMessageWhenSaving(errorCode.Result);
                 }
                 else
@@ -1655,7 +1657,7 @@ namespace PrintScanHub.View.UserControls
                 btn_Save.IsEnabled = true;
                 btn_CancelEdit.IsEnabled = false;
                 Gr_ScanParent.IsEnabled = true;
-                m_IsSaved = true;
+                m_IsSaved = isSaved;
                 SaveCtrl.IsSaving = false;
                 CalcDocumentSizeCrop();
                 if (m_ScanCropping != null)
