@@ -20,7 +20,7 @@ using Xunit;
 namespace PrintScanHub.Tests
 {
     /// <summary>
-    /// Cloud access (issue 8) against the stand-in server on 127.0.0.1. CloudContext is shared by
+    /// Cloud access against the stand-in server on 127.0.0.1. CloudContext is shared by
     /// the whole process and a refresh saves the user settings, hence the collection.
     /// </summary>
     [Collection("User settings")]

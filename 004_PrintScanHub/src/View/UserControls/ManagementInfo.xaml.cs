@@ -259,7 +259,7 @@ namespace PrintScanHub.View.UserControls
             // The button is enabled again only inside the BeforeUpdate-false branch. If
             // BeforeUpdate returns true it stays disabled.
             btn_Refresh_MI.IsEnabled = false;
-            // PRINT-3802 STACKABLE DEVICE SUPPORT [DUMMY STACK DEVICES]
+            // STACKABLE DEVICE SUPPORT [DUMMY STACK DEVICES]
             if (DummyMethod.IsSupportDummyDevice())
             {
                 DummyMethod.CreateInstance();
@@ -273,7 +273,7 @@ namespace PrintScanHub.View.UserControls
 
                 Logger.WriteInfo(LogMessage.CLICK_BUTTON_REFRESH);
                 
-                // PRINT-3520 REMOVE DRIVER - UPDATE UI AFTER DRIVER IS REMOVED
+                // REMOVE DRIVER - UPDATE UI AFTER DRIVER IS REMOVED
                 MainPageViewModel mainPage = App.MainPageViewModel;
                 // A false result shows the "return to main view and reload" warning; a true result
                 // allows the connection warning below.
@@ -331,7 +331,6 @@ namespace PrintScanHub.View.UserControls
         /// </summary>
         private void dtGr_jobList_PreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            //PRINT-2690
             e.Handled = true;
             ((DataGrid)sender).ReleaseMouseCapture();
         }

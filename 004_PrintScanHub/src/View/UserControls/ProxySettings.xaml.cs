@@ -91,7 +91,7 @@ namespace PrintScanHub.View.UserControls
                 this.CancelClick();
             }
 
-            //PRINT-3860 Pressing enter with empty username or password will trigger exception code
+            //Pressing enter with empty username or password will trigger exception code
             if(e.Key == Key.Return && !string.IsNullOrEmpty(tbx_username.Text.Trim()) && !string.IsNullOrEmpty(tbx_Pass.Password))
             {
                 this.OKClick();
