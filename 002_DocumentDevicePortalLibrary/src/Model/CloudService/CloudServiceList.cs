@@ -70,10 +70,10 @@ namespace DocumentDevicePortalLibrary.Model.CloudService
     /// </summary>
     public class CloudTokenInfo
     {
-        public CloudTokenInfo(string a, string r)
+        public CloudTokenInfo(string accessToken, string refreshToken)
         {
-            AccessToken = a;
-            RefreshToken = r;
+            AccessToken = accessToken;
+            RefreshToken = refreshToken;
         }
         public string AccessToken
         {

@@ -142,12 +142,12 @@ namespace DocumentDevicePortalLibrary.Model.ImportantNotice
             foreach(KeyValuePair<string, List<ImportantNoticeInfo>> pair in NoticeDictNewest)
             {
                 // Codes with no matching identification are left out of the result completely.
-                var SerialNoblic = IdentifcationList.Where(x => (x.ProductionCode == pair.Key));
-                if (null != SerialNoblic)
+                var matchingIdentifications = IdentifcationList.Where(x => (x.ProductionCode == pair.Key));
+                if (null != matchingIdentifications)
                 {
-                    if (SerialNoblic.Count() != 0)
+                    if (matchingIdentifications.Count() != 0)
                     {
-                        foreach (var identify in SerialNoblic)
+                        foreach (var identify in matchingIdentifications)
                         {
                             // FindAll never returns null. A later serial number replaces an
                             // earlier empty result, and the first serial with any hits stops the
@@ -206,8 +206,8 @@ namespace DocumentDevicePortalLibrary.Model.ImportantNotice
                             for (int i = 0; i < InfoArray.Length; i++)
                             {
                                 var info = InfoArray[i];
-                                var Comparer = BeforeList.Find(x => x.Equals(info));
-                                if (Comparer != null)
+                                var knownInfo = BeforeList.Find(x => x.Equals(info));
+                                if (knownInfo != null)
                                 {
                                     // The existing info replaces the fetched one so its read state
                                     // carries over; replaced items move to the end of the list.
@@ -216,9 +216,9 @@ namespace DocumentDevicePortalLibrary.Model.ImportantNotice
                                     {
                                         // A manual update marks notices that are already known as
                                         // unread again.
-                                        Comparer.UnRead();
+                                        knownInfo.UnRead();
                                     }
-                                    targetlist.Add(Comparer);
+                                    targetlist.Add(knownInfo);
                                 }
                             }
                         }
