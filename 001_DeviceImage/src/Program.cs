@@ -74,16 +74,16 @@ namespace DeviceImage
        
          public static string ReplaceSpecialCharacter(string inputName,char[] oldCharacter,char newCharacter)
         {
-            string someString = inputName;
+            string result = inputName;
 
             foreach (var item in oldCharacter)
             {
-                if (someString.Contains(item))
+                if (result.Contains(item))
                 {
-                    someString= someString.Replace(item, newCharacter);
+                    result= result.Replace(item, newCharacter);
                 }
             }
-            return someString;
+            return result;
         }
     }
 }

@@ -64,11 +64,11 @@ namespace PrintScanHub.Common
                 foreach (string text in textArray)
                 {
 
-                    (stack as Grid).RowDefinitions.Add(new RowDefinition
+                    stack.RowDefinitions.Add(new RowDefinition
                     {
                         Height = GridLength.Auto
                     });
-                    (stack as Grid).RowDefinitions.Add(new RowDefinition
+                    stack.RowDefinitions.Add(new RowDefinition
                     {
                         Height = new GridLength(7)
                     });

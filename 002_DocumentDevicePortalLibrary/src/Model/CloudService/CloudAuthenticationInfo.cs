@@ -93,20 +93,17 @@ namespace DocumentDevicePortalLibrary.Model.CloudService
 
         private string GetAuthenticationCode(string absoluteUri)
         {
-            string code = GetUriQuery("code", absoluteUri);
-            return code;
+            return GetUriQuery("code", absoluteUri);
         }
 
         private string GetErrorCodeFromHeader(string absoluteUri)
         {
-            string code = GetUriQuery("error", absoluteUri);
-            return code;
+            return GetUriQuery("error", absoluteUri);
         }
 
         private string GetErrorDescriptionFromHeader(string absoluteUri)
         {
-            string code = GetUriQuery("error_description", absoluteUri);
-            return code;
+            return GetUriQuery("error_description", absoluteUri);
         }
 
         private string GetUriQuery(string target, string absoluteUri)
@@ -154,8 +151,7 @@ namespace DocumentDevicePortalLibrary.Model.CloudService
             {
                 return string.Empty;
             }
-            var taskResult = await getAccessTokenByJWT();
-            return taskResult;
+            return await getAccessTokenByJWT();
         }
 
         private async Task<string> getAccessTokenByJWT()
@@ -273,8 +269,7 @@ namespace DocumentDevicePortalLibrary.Model.CloudService
             // SIGNATUREをBASE64URL化
             string s64 = SignedJWT2.EncodeBase64URLSafe(bKigouSiki);
             // シリアライズされたJWTの完成
-            string r = h64 + "." + p64 + "." + s64;
-            return r;
+            return h64 + "." + p64 + "." + s64;
         }
     }
 }

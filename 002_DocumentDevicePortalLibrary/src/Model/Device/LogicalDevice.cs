@@ -151,7 +151,7 @@ namespace DocumentDevicePortalLibrary.Model.Device
             // Order follows the numeric values of DeviceType, so types sort before names.
             // Subtracting enum values cannot overflow for small enum ranges, but the sign only
             // reflects declaration order, not any display order.
-            int rc = (int)(logicDevice1.Devicetype - logicDevice2.Devicetype);
+            int rc = logicDevice1.Devicetype - logicDevice2.Devicetype;
 
             if (0 == rc)
             {

@@ -56,8 +56,7 @@ namespace PrintScanHub.Controller.PullScan
                 }
                 else if (ImgInfo.Angle != 0)
                 {
-                    var test = (float) ImgInfo.Angle;
-                    code = NativeMethods.Wrc_CIP_RotateLR(fileCurrent, ImgInfo.PathImageEdit, test);
+                    code = NativeMethods.Wrc_CIP_RotateLR(fileCurrent, ImgInfo.PathImageEdit, (float)ImgInfo.Angle);
                 }
 
                 if (code == 1 && isEdited)

@@ -86,13 +86,13 @@ namespace PrintScanHub.Controller.PullScan
                         imgProcessing = new RotateProcessing();
                         // A clone is passed so the processor cannot change the stored image info
                         // if saving fails partway.
-                        ImagePath = imgProcessing.SaveImageTemp(m_ImageInfo.Clone() as ImageInfo);
+                        ImagePath = imgProcessing.SaveImageTemp(m_ImageInfo.Clone());
                         break;
                     case Enum.EDIT_TYPE.CROP:
                         //set
                         imgProcessing = new CropProcessing();
                         imgProcessing.SetCropInfo(rect);
-                        ImagePath = imgProcessing.SaveImageTemp(m_ImageInfo.Clone() as ImageInfo);
+                        ImagePath = imgProcessing.SaveImageTemp(m_ImageInfo.Clone());
                         break;
                 }
 
@@ -105,7 +105,7 @@ namespace PrintScanHub.Controller.PullScan
                     // PathImageEdit stays empty when the save wrote back over the original file,
                     // so a non-empty value always means a separate edited copy.
                     currentImageInfo.PathImageEdit = (ImagePath != currentImageInfo.PathImageOriginal) ? ImagePath : string.Empty;
-                    m_ImageInfo = currentImageInfo.Clone() as ImageInfo;
+                    m_ImageInfo = currentImageInfo.Clone();
                 }
 
                 return m_ImageInfo;

@@ -42,7 +42,7 @@ namespace PrintScanHub.View.UserControls
                 this.FlowDirection = System.Windows.FlowDirection.RightToLeft;
             }
 
-            Owner = (System.Windows.Window)SwitchPages.MWindow;
+            Owner = SwitchPages.MWindow;
 
             Closing += CloudBridgeLogin_Closing;
             // Ends the WinINet browser session before the first navigation, so session cookies

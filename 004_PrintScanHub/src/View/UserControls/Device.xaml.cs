@@ -138,9 +138,8 @@ namespace PrintScanHub.View.UserControls
                     // update new printerlist
                     Utilities.CallPrintScanHubIcon();
 
-                    var MessageLoadingDevice = new MessageLoadingDevice();
-                    loadingMessage = MessageLoadingDevice;
-                    MessageLoadingDevice.ShowMessageTimeout();
+                    loadingMessage = new MessageLoadingDevice();
+                    loadingMessage.ShowMessageTimeout();
 
                     await mainPageVM.Update(
                         DIInstance.PrintManager,
@@ -149,7 +148,7 @@ namespace PrintScanHub.View.UserControls
                     // Rebuilt after the update so the job dictionary reflects the new device list.
                     App.MakeAllJobInfoDictionary();
 
-                    MessageLoadingDevice.Cancel();
+                    loadingMessage.Cancel();
                     loadingMessage = null;
 
                     // Reapplies the saved default, since the updated list may not carry the

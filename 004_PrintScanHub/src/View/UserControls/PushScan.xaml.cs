@@ -30,7 +30,7 @@ namespace PrintScanHub.View.UserControls
                 tbx_browseFolder.HorizontalContentAlignment = System.Windows.HorizontalAlignment.Right;
             }
             // The owner must be set before the window is shown so CenterOwner can place it.
-            Owner = (Window)SwitchPages.MWindow;
+            Owner = SwitchPages.MWindow;
             Closing += PushScan_Closing;
         }
 
