@@ -364,12 +364,12 @@ namespace PrintScanHub
                 // A status of the form "chain, link" is translated through the status table. For
                 // example, "12, 3" becomes chain "12" and link "3". Any other number of commas
                 // keeps the raw status.
-                string[] issa = printer.Status.Split(',');
+                string[] statusParts = printer.Status.Split(',');
 
-                if (issa.Length == 2)
+                if (statusParts.Length == 2)
                 {
-                    string conditionChain = issa[0].Trim();
-                    string conditionLink = issa[1].Trim();
+                    string conditionChain = statusParts[0].Trim();
+                    string conditionLink = statusParts[1].Trim();
 
                     string lcid = Properties.Resources.UID_USBSTATUS_LCID;
                     // The resource LCID is used when set. Otherwise 0x0009 is used.
@@ -700,7 +700,7 @@ namespace PrintScanHub
                     int valRandomizeTrayInfo = rand.Next(TrayOrFilingNo.Count);
 
                     //Randomize time
-                    int temp = rand.Next(jobTimeSeconds.Count);
+                    int timeIndex = rand.Next(jobTimeSeconds.Count);
 
                     //Randomize Admin Level
                     int valRandomizeAdminLevel = rand.Next(AdminLevel.Count);
@@ -712,19 +712,19 @@ namespace PrintScanHub
                     int valRandomizeTotalPages = rand.Next(arrTotalPages.Count);
 
                     //Random Job Kind
-                    var temp1 = (JobKind)jobKind.GetValue(rand.Next(jobKind.Length));
+                    var randomJobKind = (JobKind)jobKind.GetValue(rand.Next(jobKind.Length));
                     //Random Job Status
-                    var temp2 = (PrintJobStatusDetail)JobStatus.GetValue(rand.Next(JobStatus.Length));
+                    var randomStatusDetail = (PrintJobStatusDetail)JobStatus.GetValue(rand.Next(JobStatus.Length));
 
                     DateTime currentTime = DateTime.Now;
                     // The job time is set 1 to 5 seconds after now.
-                    currentTime = currentTime.AddSeconds(jobTimeSeconds[temp]);
+                    currentTime = currentTime.AddSeconds(jobTimeSeconds[timeIndex]);
 
                     // Queued, printing and suspended jobs get a start time. Every other status
                     // gets an end time.
-                    if (temp2 == PrintJobStatusDetail.Queued ||
-                        temp2 == PrintJobStatusDetail.Printing ||
-                        temp2 == PrintJobStatusDetail.PrintSuspending)
+                    if (randomStatusDetail == PrintJobStatusDetail.Queued ||
+                        randomStatusDetail == PrintJobStatusDetail.Printing ||
+                        randomStatusDetail == PrintJobStatusDetail.PrintSuspending)
                     {
                         printJob.JobTimeStart = currentTime;
                     }
@@ -734,7 +734,7 @@ namespace PrintScanHub
                     }
 
                     // Scan jobs get a phone-style address. All other kinds get a tray name.
-                    if (temp1 == JobKind.scan)
+                    if (randomJobKind == JobKind.scan)
                     {
                         printJob.AddressInfo = AddressInfo[valRandomizeAddress].ToString();
                     }
@@ -744,8 +744,8 @@ namespace PrintScanHub
                     }
 
                     printJob.PrintDocumentName = JobName[valRandomizeDocName].ToString();
-                    printJob.JobKind = temp1;
-                    printJob.StatusDetail = temp2;
+                    printJob.JobKind = randomJobKind;
+                    printJob.StatusDetail = randomStatusDetail;
                     // Each random job gets a new ID, so getChangedJobs always reports it as a new
                     // job.
                     printJob.JobClientID = getJCID();

@@ -246,9 +246,9 @@ namespace PrintScanHub.Controller.CloudAccess
                 if (containers.HttpCode != HttpStatusCode.OK)
                 {
                     Logger.WriteInfo(LogMessage.CLOUD_CONNECT_TO_SERVICE, serviceId, containers.HttpCode);
-                    string ex;
-                    var e = Utilities.GetLeiaErrorCode(containers, out ex);
-                    throw new LeiaException(ex, e);
+                    string message;
+                    var errorCode = Utilities.GetLeiaErrorCode(containers, out message);
+                    throw new LeiaException(message, errorCode);
                 }
 
                 HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(CreateUploadUrl(serviceId, containerID, tokenSource));

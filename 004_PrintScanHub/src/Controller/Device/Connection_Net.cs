@@ -164,7 +164,7 @@ namespace PrintScanHub.Controller.Device
             {
                 // The native check runs on its own thread so that a device that never answers
                 // cannot block the caller past the Join timeout.
-                Thread Func = new Thread((ThreadStart)(() =>
+                Thread checkThread = new Thread((ThreadStart)(() =>
                 {
                     int version = 0;
                     int deviceType = 0;
@@ -180,15 +180,15 @@ namespace PrintScanHub.Controller.Device
                     }
                     return;
                 }));
-                Func.Name = "PIGetInfoFromAddress";
+                checkThread.Name = "PIGetInfoFromAddress";
                 // As a background thread it does not keep the process alive if the native call
                 // never returns.
-                Func.IsBackground = true;
-                Func.Start();
+                checkThread.IsBackground = true;
+                checkThread.Start();
                 // Waits at most 5000 ms for the native connection check; on timeout the background
                 // thread keeps running but its result is ignored and false is returned, leaving
                 // resultVersion and AccessDeviceType unchanged.
-                bool blnResult = Func.Join(5000);
+                bool blnResult = checkThread.Join(5000);
                 if (!blnResult)
                 {
                     return false;

@@ -135,11 +135,11 @@ namespace PrintScanHub.Controller.Device
                         if (logDev != null)
                         {
                             //Set Informations for IP address board
-                            string nwboardName = string.Empty;
-                            int nosnmp = -1;
-                            // The network board name and SNMP value returned here are not used;
-                            // the call runs for its effect on logDev.
-                            new Connection_Net().SetTargerPrinter(logDev, out nwboardName, ref nosnmp);
+                            string community = string.Empty;
+                            int snmpVersion = -1;
+                            // The community and SNMP version returned here are not used; the call
+                            // runs for its effect on logDev.
+                            new Connection_Net().SetTargerPrinter(logDev, out community, ref snmpVersion);
 
                             lstLogicalDevice.Add(logDev);
                         }

@@ -249,10 +249,10 @@ namespace PrintScanHub.Controller.Device
               continue;
             }
             Logger.WriteInfo("Start create logicalScanDevWSD : {0}", scannerProperties.FriendlyName);
-            var logicalPrinter = CreateLogicalDeviceWSD(scannerProperties);
-            if (logicalPrinter != null)
+            var logicalScanner = CreateLogicalDeviceWSD(scannerProperties);
+            if (logicalScanner != null)
             {
-              logicalScanDevs.Add(logicalPrinter);
+              logicalScanDevs.Add(logicalScanner);
               Logger.WriteInfo("End create logicalScanDevWSD : {0}", scannerProperties.FriendlyName);
             }
           }
@@ -263,10 +263,10 @@ namespace PrintScanHub.Controller.Device
               continue;
             }
             Logger.WriteInfo("Start create logicalScanDev : {0}", scannerProperties.ScannerIconName);
-            var logicalPrinter = CreateLogicalDeviceNoneWSD(scannerProperties);
-            if (logicalPrinter != null)
+            var logicalScanner = CreateLogicalDeviceNoneWSD(scannerProperties);
+            if (logicalScanner != null)
             {
-              logicalScanDevs.Add(logicalPrinter);
+              logicalScanDevs.Add(logicalScanner);
               Logger.WriteInfo("End create logicalScanDev : {0}", scannerProperties.ScannerIconName);
             }
           }

@@ -96,9 +96,9 @@ namespace PrintScanHub.View.UserControls
                 Logger.WriteInfo(LogMessage.START_CHECK_REMOVE_DRIVER);
                 // A false result means the scanner driver is gone; a warning is shown and the scan
                 // screen is not opened.
-                bool isRemoveScanDriver = await DIInstance.ScanManager.CheckRemoveDriver(SMViewModel.DeviceListVM.CurrentDevice.TargetScanner.DeviceId);
-                Logger.WriteInfo(LogMessage.END_CHECK_REMOVE_DRIVER, isRemoveScanDriver);
-                if (!isRemoveScanDriver)
+                bool isScanDriverInstalled = await DIInstance.ScanManager.CheckRemoveDriver(SMViewModel.DeviceListVM.CurrentDevice.TargetScanner.DeviceId);
+                Logger.WriteInfo(LogMessage.END_CHECK_REMOVE_DRIVER, isScanDriverInstalled);
+                if (!isScanDriverInstalled)
                 {
                     if (SwitchPages.MWindow != null)
                     {
@@ -214,11 +214,11 @@ namespace PrintScanHub.View.UserControls
             SwitchPages.mainWindowViewModel.IsEnableMain = false;
 
             // Try connect
-            bool isRemovePrinter = await MainPageVM.DeviceListVM.CurrentDevice.CheckRemovePrinter();
-            Logger.WriteInfo(LogMessage.END_CHECK_REMOVE_DRIVER, isRemovePrinter);
+            bool isPrinterInstalled = await MainPageVM.DeviceListVM.CurrentDevice.CheckRemovePrinter();
+            Logger.WriteInfo(LogMessage.END_CHECK_REMOVE_DRIVER, isPrinterInstalled);
             // True means the printer is still present, so management opens; false shows the reload
             // warning instead.
-            if (isRemovePrinter)
+            if (isPrinterInstalled)
             {
                 ManagementWindow manageWindow = new ManagementWindow(MainPageVM.DeviceListVM.CurrentDevice);
                 SwitchPages.NavigatePage(manageWindow);

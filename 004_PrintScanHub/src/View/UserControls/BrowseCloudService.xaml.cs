@@ -142,9 +142,9 @@ namespace PrintScanHub.View.UserControls
 
         /// <summary>
         /// Runs in the background, so the caller continues before the listing finishes. When
-        /// IsNeedStatusMessage is true, failures are only logged and no warning is shown.
+        /// isSilent is true, failures are only logged and no warning is shown.
         /// </summary>
-        private bool GetFolderByRootFolder(bool IsNeedStatusMessage)
+        private bool GetFolderByRootFolder(bool isSilent)
         {
             Task.Run(async () =>
             {
@@ -195,7 +195,7 @@ namespace PrintScanHub.View.UserControls
                         }
                         else
                         {
-                            if (!IsNeedStatusMessage)
+                            if (!isSilent)
                                 ShowMessageError(Utilities.GetLeiaErrorCode(lstClouldResult, out messageStatusName), messageStatusName);
                             return false;
                         }
@@ -204,28 +204,28 @@ namespace PrintScanHub.View.UserControls
                     {
                         Logger.WriteError(wExc);
 
-                        if (!IsNeedStatusMessage)
+                        if (!isSilent)
                             ShowMessageError(Utilities.GetLeiaErrorCode(wExc, out messageStatusName), messageStatusName);
                         return false;
                     }
                     catch (TaskCanceledException exc)
                     {
                         // A cancellation, as when the window closes, shows no warning.
-                        if (!IsNeedStatusMessage)
+                        if (!isSilent)
                             Logger.WriteError(exc);
                         return false;
                     }
                     catch (LeiaException vlex)
                     {
                         Logger.WriteError(vlex);
-                        if (!IsNeedStatusMessage)
+                        if (!isSilent)
                             ShowMessageError(vlex.ErrorCode);
                         return false;
                     }
                     catch (Exception ex)
                     {
                         Logger.WriteError(ex);
-                        if (!IsNeedStatusMessage)
+                        if (!isSilent)
                             ShowMessageError(Enum.LIEA_ERROR_CODE.OTHER);
                         return false;
                     }
@@ -233,7 +233,7 @@ namespace PrintScanHub.View.UserControls
                 catch (Exception ex)
                 {
                     Logger.WriteError(ex);
-                    if (!IsNeedStatusMessage)
+                    if (!isSilent)
                         ShowMessageError(Enum.LIEA_ERROR_CODE.OTHER);
 
                     return false;

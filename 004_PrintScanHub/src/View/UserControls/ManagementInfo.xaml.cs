@@ -277,10 +277,10 @@ namespace PrintScanHub.View.UserControls
                 MainPageViewModel mainPage = App.MainPageViewModel;
                 // A false result shows the "return to main view and reload" warning; a true result
                 // allows the connection warning below.
-                var checkRemove = await mainPage.DeviceListVM.CurrentDevice.CheckRemovePrinter();
-                Logger.WriteInfo(LogMessage.END_CHECK_REMOVE_DRIVER, checkRemove);
+                var isPrinterInstalled = await mainPage.DeviceListVM.CurrentDevice.CheckRemovePrinter();
+                Logger.WriteInfo(LogMessage.END_CHECK_REMOVE_DRIVER, isPrinterInstalled);
 
-                if (checkRemove == false)
+                if (isPrinterInstalled == false)
                 {
                     // An empty main window title also counts as the management page in this
                     // branch. The branch below requires the title text itself.

@@ -89,10 +89,10 @@ namespace PrintScanHub.View.UserControls
                     else
                     {
                         // The port's text is expected to be an IP address.
-                        string portNumber = port + "";
-                        Logger.WriteInfo(LogMessage.btn_SettingDeviceStatus_Click_1, portNumber);
+                        string ipAddressText = port + "";
+                        Logger.WriteInfo(LogMessage.btn_SettingDeviceStatus_Click_1, ipAddressText);
 
-                        if (string.IsNullOrEmpty(portNumber))
+                        if (string.IsNullOrEmpty(ipAddressText))
                         {
                             return;
                         }
@@ -100,7 +100,7 @@ namespace PrintScanHub.View.UserControls
                         var http = Constants.HTTP;
                         // Parse throws on text that is not an address. The catch below logs it,
                         // and no page is opened.
-                        var adrIp = IPAddress.Parse(portNumber);
+                        var adrIp = IPAddress.Parse(ipAddressText);
                         var connectionMethod = Properties.Settings.Default.DeviceConnectionMethod;
 
                         // "1" selects HTTPS. Any other value, including empty, stays on HTTP,
@@ -117,11 +117,11 @@ namespace PrintScanHub.View.UserControls
                         // e.g. fe80::1 becomes [fe80::1].
                         if (adrIp.AddressFamily == AddressFamily.InterNetwork)
                         {
-                            http += portNumber;
+                            http += ipAddressText;
                         }
                         else
                         {
-                            http = http + "[" + portNumber + "]";
+                            http = http + "[" + ipAddressText + "]";
 
                             // An IPv6 URL that still fails to parse is dropped without a message.
                             if (!Uri.TryCreate(http, UriKind.Absolute, out Uri result))
