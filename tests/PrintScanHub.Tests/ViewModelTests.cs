@@ -148,7 +148,7 @@ namespace PrintScanHub.Tests
         {
             string folder = Directory.CreateTempSubdirectory().FullName;
             Properties.Settings.Default.DefaultScanFolder = folder;
-            Properties.Settings.Default.ActionAfterScan = 2;
+            Properties.Settings.Default.ActionAfterScan = (int)Enum.PUSH_SCAN_SETTING_OPEN_ACTION.EXPLORER;
 
             PushScanSettingViewModel saved = OpenPushScanSettings();
 

@@ -48,7 +48,7 @@ namespace PrintScanHub.Controller.CloudAccess
             // and no download runs.
             DownloadDocumentError downloadDocumentError = new DownloadDocumentError
             {
-                ErrorCode = -6
+                ErrorCode = (int)Enum.LIEA_ERROR_CODE.UNDEFINE
             };
             string emailAddress = string.Empty;
             try
@@ -100,19 +100,19 @@ namespace PrintScanHub.Controller.CloudAccess
 
                         downloadDocumentError = res;
                         Logger.WriteInfo("(Peformance) End download file from cloud");
-                        if (downloadDocumentError.ErrorCode == 0 && m_DownloadData.Type == (int)Enum.DOWNLOAD_TYPE.EMAIL)
+                        if (downloadDocumentError.ErrorCode == (int)Enum.LIEA_ERROR_CODE.NO_ERROR && m_DownloadData.Type == (int)Enum.DOWNLOAD_TYPE.EMAIL)
                         {
                             // Adding the same path key twice would throw ArgumentException, which
                             // is caught below and reported as -6.
                             dataSend.Add(m_DownloadData.Path + Constants.STR_DOUBLE_S + fileName, asciiFileName);
                         }
-                        if (downloadDocumentError.ErrorCode == 0 && m_DownloadData.Type == (int)Enum.DOWNLOAD_TYPE.PDF)
+                        if (downloadDocumentError.ErrorCode == (int)Enum.LIEA_ERROR_CODE.NO_ERROR && m_DownloadData.Type == (int)Enum.DOWNLOAD_TYPE.PDF)
                         {
                             System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(m_DownloadData.Path + Constants.STR_DOUBLE_S + fileName) { UseShellExecute = true });
                         }
                         else
                         {
-                            if (downloadDocumentError.ErrorCode != 0)
+                            if (downloadDocumentError.ErrorCode != (int)Enum.LIEA_ERROR_CODE.NO_ERROR)
                             {
                                 // Stops at the first failed item; files already downloaded are
                                 // kept, and the failing item's code is returned.
@@ -121,11 +121,11 @@ namespace PrintScanHub.Controller.CloudAccess
                         }
                     }
                     // After all items succeed, a folder download opens the target folder.
-                    if (downloadDocumentError.ErrorCode == 0 && m_DownloadData.Type == (int)Enum.DOWNLOAD_TYPE.FOLDER)
+                    if (downloadDocumentError.ErrorCode == (int)Enum.LIEA_ERROR_CODE.NO_ERROR && m_DownloadData.Type == (int)Enum.DOWNLOAD_TYPE.FOLDER)
                     {
                         System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(m_DownloadData.Path) { UseShellExecute = true });
                     }
-                    else if (downloadDocumentError.ErrorCode == 0 && (m_DownloadData.Type == (int)Enum.DOWNLOAD_TYPE.EMAIL))
+                    else if (downloadDocumentError.ErrorCode == (int)Enum.LIEA_ERROR_CODE.NO_ERROR && (m_DownloadData.Type == (int)Enum.DOWNLOAD_TYPE.EMAIL))
                     {
                         return downloadDocumentError;
                     }
@@ -136,7 +136,7 @@ namespace PrintScanHub.Controller.CloudAccess
                     // -1 means no network interface is available; no download is attempted.
                     downloadDocumentError = new DownloadDocumentError
                     {
-                        ErrorCode = -1
+                        ErrorCode = (int)Enum.LIEA_ERROR_CODE.NETWORK_DOWN
                     };
                 }
             }
@@ -145,7 +145,7 @@ namespace PrintScanHub.Controller.CloudAccess
                 Logger.WriteError(ex);
                 downloadDocumentError = new DownloadDocumentError
                 {
-                    ErrorCode = -6
+                    ErrorCode = (int)Enum.LIEA_ERROR_CODE.UNDEFINE
                 };
             }
             return downloadDocumentError;
@@ -163,7 +163,7 @@ namespace PrintScanHub.Controller.CloudAccess
 
             return new DownloadDocumentError
             {
-                ErrorCode = -6
+                ErrorCode = (int)Enum.LIEA_ERROR_CODE.UNDEFINE
             };
         }
         #endregion

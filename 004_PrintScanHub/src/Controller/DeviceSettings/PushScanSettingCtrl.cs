@@ -38,7 +38,7 @@ namespace PrintScanHub.Controller.DeviceSettings
             // true.
             if (!System.Enum.IsDefined(typeof(Enum.PUSH_SCAN_SETTING_OPEN_ACTION), Properties.Settings.Default.ActionAfterScan))
             {
-                Properties.Settings.Default.ActionAfterScan = 1;
+                Properties.Settings.Default.ActionAfterScan = (int)Enum.PUSH_SCAN_SETTING_OPEN_ACTION.VIEWER;
             }
         }
 
@@ -69,7 +69,7 @@ namespace PrintScanHub.Controller.DeviceSettings
             {
                 Properties.Settings.Default.DefaultScanFolder = pushScanSetting.DefaultScanFolder;
                 // The bool is stored as 1 for true and 2 for false.
-                Properties.Settings.Default.ActionAfterScan = (pushScanSetting.ActionAfterScan) ? 1 : 2;
+                Properties.Settings.Default.ActionAfterScan = (pushScanSetting.ActionAfterScan) ? (int)Enum.PUSH_SCAN_SETTING_OPEN_ACTION.VIEWER : (int)Enum.PUSH_SCAN_SETTING_OPEN_ACTION.EXPLORER;
                 Properties.Settings.Default.Save();
             }
             return check;

@@ -270,7 +270,7 @@ namespace PrintScanHub.Controller.PullScan
                 ObservableCollection<Resolution> availableResolutionList;
 
                 // get list resolution available, base resolution level
-                if (this.m_ScanSetting.SourceCurrent.Index == 0)
+                if (this.m_ScanSetting.SourceCurrent.Index == (int)ScanSettings.SCAN_SOURCES.FLATBED)
                 {
                     availableResolutionList = this.m_ScanSetting.ResolutionForFlatbedList;
                 }

@@ -413,7 +413,7 @@ namespace PrintScanHub.View.UserControls
                         // Code 120 does not end the scan. For a non-zero source with pages already
                         // received it only moves the counter to the next page, e.g. after 2 pages
                         // it shows "3". In any other case it changes nothing.
-                        if ((scanViewModel.capability.SourceCurrent.Index != 0) && (totalPageScan > 0))
+                        if ((scanViewModel.capability.SourceCurrent.Index != (int)ScanSettings.SCAN_SOURCES.FLATBED) && (totalPageScan > 0))
                         {
                             totalPageScan += 1;
                             scanViewModel.IsScanning = false;
@@ -709,8 +709,8 @@ namespace PrintScanHub.View.UserControls
             int sourceIndex = scanViewModel.capability.SourceCurrent.Index;
             // Source index 0 keeps IsScanning true, which hides the page counter overlay. Any
             // other source shows the counter, starting at page 1, and code 120 advances it.
-            scanViewModel.IsScanning = sourceIndex == 0;
-            if (sourceIndex != 0)
+            scanViewModel.IsScanning = sourceIndex == (int)ScanSettings.SCAN_SOURCES.FLATBED;
+            if (sourceIndex != (int)ScanSettings.SCAN_SOURCES.FLATBED)
             {
                 scanViewModel.IsScanning = false;
                 scanViewModel.ScanningPageNumber = "1";
