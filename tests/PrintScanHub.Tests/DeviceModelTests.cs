@@ -114,7 +114,8 @@ namespace PrintScanHub.Tests
             Assert.Equal(2, list.Devices.Count);
             PhysicalDevice mfp = list.Devices.Single(n => n.RelatedLogicalDevices.Count == 2);
             Assert.Equal("MFP Print", mfp.DisplayName);
-            // The scanner sorts first; the status pieces read the printer at [0].
+            // The scanner's name sorts first, but the device puts its printer at [0], where the status
+            // pieces read it.
             Assert.Equal("MFP Print", mfp.RelatedLogicalDevices[0].Name);
             Assert.Equal(DeviceFunction.MFP, mfp.DeviceFunction);
             Assert.Equal("wia-1", mfp.TargetScanner.DeviceId);
