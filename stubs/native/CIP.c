@@ -1,5 +1,5 @@
 /*
- * Stand-in for CIP.dll, the vendor image library that 004_PrintScanHub/src/Common/NativeMethods.cs
+ * Stand-in for CIP.dll, the vendor image library that PrintScanHub/src/Common/NativeMethods.cs
  * imports (CharSet.Unicode: every path is UTF-16, bool a 4-byte BOOL). It hands the work on to
  * ImageMagick's MagickWand (crop, rotate, flip, TIFF) and to libharu (PDF): one PDF page an image,
  * sized from the image's pixels and resolution. Results as the callers test them: 1 OK, 2 out of

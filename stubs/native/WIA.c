@@ -1,5 +1,5 @@
 /*
- * Stand-in for WIA.dll, the vendor scanner host that 004_PrintScanHub/src/Common/NativeMethods.cs
+ * Stand-in for WIA.dll, the vendor scanner host that PrintScanHub/src/Common/NativeMethods.cs
  * imports (Cdecl), together with the scanners it drives. It lists, reads and scans the simulated
  * scanners described in the plain file that the environment variable WIA_SCANNERS names, else in
  * Data/Scanners.txt beside this library (no such file: no scanners). The file is read anew by each

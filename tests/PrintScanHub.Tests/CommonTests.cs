@@ -29,7 +29,7 @@ namespace PrintScanHub.Tests
         [Fact]
         public void EveryResourceKeyGivesTheTextOfItsComment()
         {
-            string designer = File.ReadAllText(Path.Combine(RepoRoot(), "004_PrintScanHub", "src", "Properties", "Resources.Designer.cs"));
+            string designer = File.ReadAllText(Path.Combine(RepoRoot(), "PrintScanHub", "src", "Properties", "Resources.Designer.cs"));
             MatchCollection entries = Regex.Matches(designer,
                 @"similar to (.*?)\.\r?\n\s*/// </summary>\s*public static string (\w+) ", RegexOptions.Singleline);
 

@@ -222,7 +222,7 @@ namespace PrintScanHub.Tests
             // switches the program to dummy devices.
             string folder = Path.GetDirectoryName(DummyMethod.PathFileDummy);
             Directory.CreateDirectory(folder);
-            foreach (string file in Directory.GetFiles(Path.Combine(RepoRoot(), "004_PrintScanHub", "DummyDeviceData")))
+            foreach (string file in Directory.GetFiles(Path.Combine(RepoRoot(), "PrintScanHub", "DummyDeviceData")))
             {
                 File.Copy(file, Path.Combine(folder, Path.GetFileName(file)), true);
             }
