@@ -36,10 +36,10 @@ namespace PrintScanHub.Controller
             public PrinterOid po { get; set; }
             public DateTime? JobTimeStart { get; set; }
 
-            public PrinterOid2(PrinterOid x, DateTime? y)
+            public PrinterOid2(PrinterOid printerOid, DateTime? jobTimeStart)
             {
-                this.po = x;
-                this.JobTimeStart = y;
+                this.po = printerOid;
+                this.JobTimeStart = jobTimeStart;
             }
         }
 
@@ -438,36 +438,36 @@ namespace PrintScanHub.Controller
         private List<PrintJobListMibAccess.PrinterOid2> GetAllJobClientID(int VersionSNMP)
         {
             List<PrinterOid> lstAllJobClientID = Connection_Net_withMIB.GetNextMIBWithIPAddress(this.ipAddress, this.community, "1.3.6.1.4.1.253.8.59.6.1.1.3", VersionSNMP);
-            List<PrinterOid2> lstAllJobClientID2 = new List<PrinterOid2>();
+            List<PrinterOid2> lstJobsWithStartTime = new List<PrinterOid2>();
             foreach (PrinterOid x in lstAllJobClientID)
             {
                 // Rows with no readable start time are dropped here, so they never reach the
                 // per-client filter or the job list.
-                DateTime? DT = GetJobStartedProcessingTime(x.oid, VersionSNMP);
-                if (DT != null)
+                DateTime? jobTimeStart = GetJobStartedProcessingTime(x.oid, VersionSNMP);
+                if (jobTimeStart != null)
                 {
-                    lstAllJobClientID2.Add(new PrinterOid2(x, DT));
+                    lstJobsWithStartTime.Add(new PrinterOid2(x, jobTimeStart));
                 }
             }
-            var lstAllJobClientID3 = new List<PrinterOid2>();
+            var lstLatestJobs = new List<PrinterOid2>();
             PrinterOid2 lastJob = null;
 
             // Sorting by value and then by start time puts duplicates of one job next to each
             // other with the newest last, so replacing the previous entry leaves only the newest
             // row per value. Example: two rows with the same value started at 10:00 and 10:05 end
             // as the single 10:05 row.
-            foreach (var x in lstAllJobClientID2.OrderBy(x => x.po.value).ThenBy(y => y.JobTimeStart))
+            foreach (var x in lstJobsWithStartTime.OrderBy(x => x.po.value).ThenBy(y => y.JobTimeStart))
             {
                 // value(jc_id+USBファイル名、run_id)が同じものが見つかったら 
-                // JobTimeStart(jobStartedProcessingTime)がより大きいもの = データが新しいものをlstAllJobClientID3に追加する
+                // JobTimeStart(jobStartedProcessingTime)がより大きいもの = データが新しいものをlstLatestJobsに追加する
                 if (lastJob?.po.value == x.po.value)
                 {
-                    lstAllJobClientID3.Remove(lastJob);
+                    lstLatestJobs.Remove(lastJob);
                 }
-                lstAllJobClientID3.Add(x);
+                lstLatestJobs.Add(x);
                 lastJob = x;
             }
-            return lstAllJobClientID3;
+            return lstLatestJobs;
         }
 
         /// <summary>
