@@ -251,22 +251,30 @@ namespace PrintScanHub.Controller.CloudAccess
                     throw new LeiaException(message, errorCode);
                 }
 
-                HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(CreateUploadUrl(serviceId, containerID, tokenSource));
-                CloudTokenInfo ti1 = GetTokenInfo();
-
-                if (ti1 != null)
+                // A sent request cannot be sent again, so the retry builds a new one with the
+                // refreshed token.
+                HttpWebRequest CreateUploadRequest(Uri uploadUri)
                 {
-                    webRequest.Headers["Authorization"] = "Bearer " + ti1.AccessToken;
+                    HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uploadUri);
+                    CloudTokenInfo ti1 = GetTokenInfo();
+
+                    if (ti1 != null)
+                    {
+                        request.Headers["Authorization"] = "Bearer " + ti1.AccessToken;
+                    }
+
+                    if (CloudContext.Current.Proxy != null)
+                    {
+                        request.Proxy = CloudContext.Current.Proxy;
+                    }
+
+                    request.Method = Constants.METHOD_POST;
+                    request.ContentType = Constants.MULTIPART_BOUDARY + Constants.BOUNDARY;
+                    request.Accept = Constants.ACCEPT_ALL;
+                    return request;
                 }
 
-                if (CloudContext.Current.Proxy != null)
-                {
-                    webRequest.Proxy = CloudContext.Current.Proxy;
-                }
-
-                webRequest.Method = Constants.METHOD_POST;
-				webRequest.ContentType = Constants.MULTIPART_BOUDARY + Constants.BOUNDARY;
-                webRequest.Accept = Constants.ACCEPT_ALL;
+                HttpWebRequest webRequest = CreateUploadRequest(new Uri(CreateUploadUrl(serviceId, containerID, tokenSource)));
 
                 try
                 {
@@ -288,19 +296,7 @@ namespace PrintScanHub.Controller.CloudAccess
                     {
                         
                         //reset request credentials
-                        ti1 = GetTokenInfo();
-                        webRequest = (HttpWebRequest)WebRequest.Create(webRequest.RequestUri);
-                        if (CloudContext.Current.Proxy != null)
-                        {
-                            webRequest.Proxy = CloudContext.Current.Proxy;
-                        }
-                        webRequest.Method = Constants.METHOD_POST;
-                        webRequest.ContentType = Constants.MULTIPART_BOUDARY + Constants.BOUNDARY;
-                        webRequest.Accept = Constants.ACCEPT_ALL;
-						if (ti1 != null)
-						{
-							webRequest.Headers["Authorization"] = "Bearer " + ti1.AccessToken;
-						}
+                        webRequest = CreateUploadRequest(webRequest.RequestUri);
 						//retry
 						await UploadImage(webRequest, postData, imageName, filePath, subject, tokenSource);
 						return;
