@@ -194,8 +194,8 @@ namespace PrintScanHub.Extensions
 
             try
             {
-                // construct the error code
-                var docHubError = JsonParser.Parse<DocHubError>(responseContentString);
+                // The body must parse as a hub error.
+                JsonParser.Parse<DocHubError>(responseContentString);
                 // An error body from the server gives AccessSP_ERROR, whether or not the
                 // faultstring is empty.
                 var errorCode = Enum.LIEA_ERROR_CODE.AccessSP_ERROR;
