@@ -27,6 +27,6 @@ namespace USBAccessLibrary
         public static extern bool PiGetPrinterStatus(string inFileName, bool detail = false);
 
         [DllImport(DLL_UTILITY, CharSet = CharSet.Unicode)]
-        public static extern bool PiCheckSupportPrinter(ref int[] STSID, StringBuilder MFG, StringBuilder CLS );
+        public static extern bool PiCheckSupportPrinter([In, Out] int[] STSID, StringBuilder MFG, StringBuilder CLS );
     }
 }

@@ -34,7 +34,7 @@ namespace USBAccessLibrary
         /// </summary>
         public static bool PiCheckSupportPrinter(ref int[] STSID, StringBuilder MFG, StringBuilder CLS)
         {
-            return NativeMethods.PiCheckSupportPrinter(ref STSID, MFG, CLS);
+            return NativeMethods.PiCheckSupportPrinter(STSID, MFG, CLS);
         }
     }
 }

@@ -146,16 +146,16 @@ int PiGetPrinterStatus(const uint16_t *fileName, int detail)
     return fclose(f) == 0;
 }
 
-/* STSID is an int[] passed by reference: its first element gets the printer's status type. MFG
+/* STSID is the caller's int buffer: its first element gets the printer's status type. MFG
  * and CLS get the device-ID fields (at most 255 characters each). */
-int PiCheckSupportPrinter(int **stsid, uint16_t *mfg, uint16_t *cls)
+int PiCheckSupportPrinter(int *stsid, uint16_t *mfg, uint16_t *cls)
 {
     char value[256];
     char *text = read_printer();
     if (!text)
         return 0;
-    if (stsid && *stsid && value_of(text, "STSID", value, sizeof value))
-        (*stsid)[0] = atoi(value);
+    if (stsid && value_of(text, "STSID", value, sizeof value))
+        stsid[0] = atoi(value);
     if (mfg && value_of(text, "MFG", value, sizeof value))
         utf8_to_u16(value, mfg, 256);
     if (cls && value_of(text, "CLS", value, sizeof value))
