@@ -411,12 +411,12 @@ namespace PrintScanHub.Controller
         /// <returns></returns>
         protected List<string> GetClientID()
         {
-            List<string> lstClientID = null;
+            List<string> lstClientID = new List<string>();
 
             // 自分のClent_IDを取得
             Int32 cchClientIDList = NativeMethods.GetClientIDListSize();
-            // Returns null, not an empty list, when the native side reports no client IDs.
-            if (cchClientIDList <= 0) return null;
+            // Returns an empty list when the native side reports no client IDs.
+            if (cchClientIDList <= 0) return lstClientID;
             StringBuilder bufClientIDList = new StringBuilder(cchClientIDList);
             Int32 refcch = NativeMethods.GetClientIDList(bufClientIDList, cchClientIDList);
             if (refcch > 0)
@@ -701,8 +701,7 @@ namespace PrintScanHub.Controller
         protected List<PrinterOid> FilterMyJobFromAllJobs()
         {
             List<PrinterOid> pl = new List<PrinterOid>();
-            // lstClientID is null when the native list size is zero or less, and foreach over null
-            // throws, so callers depend on GetClientID returning a list.
+            // lstClientID is empty when the native side reports no client IDs, so no job is kept.
             foreach (string cid in this.lstClientID)
             {
                 // When IsClientIdPerUser returns true for cid, every row passes this first filter
