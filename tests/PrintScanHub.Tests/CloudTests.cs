@@ -9,9 +9,11 @@ using System.Threading.Tasks;
 using DocumentDevicePortalLibrary.Common;
 using DocumentDevicePortalLibrary.Entities;
 using DocumentDevicePortalLibrary.Model.CloudService;
+using DocumentDevicePortalLibrary.Model.PullScan;
 using DocumentDevicePortalLibrary.ViewModel.CloudAccess;
 using PrintScanHub.Common;
 using PrintScanHub.Controller.CloudAccess;
+using PrintScanHub.Controller.PullScan;
 using PrintScanHub.Extensions;
 using PrintScanHub.OEM;
 using ServiceHost;
@@ -203,6 +205,14 @@ namespace PrintScanHub.Tests
                 "scan.pdf", scan, string.Empty, new System.Threading.CancellationTokenSource());
 
             Assert.Equal(PdfBytes, File.ReadAllBytes(Path.Combine(m_Folder, "Drive", "Scans", "2024", "scan.pdf")));
+
+            // A scan page that closes while another one saves leaves that save its token source.
+            SaveCtrl.IsSaving = true;
+            System.Threading.CancellationTokenSource saving = SaveCtrl.SaveTokenSource = new System.Threading.CancellationTokenSource();
+            new SaveCtrl(new ScanSaveOption(), cloudAccess).Dispose();
+            SaveCtrl.IsSaving = false;
+            Assert.Equal(Enum.SAVE_IMAGE_STATUS.SAVE_SCAN_SUCCESS, await SaveFactory.SaveImageFromCloud(cloudAccess.CloudBridgeAccess, "Drive", "/Scans", scan, saving));
+            Assert.Equal(PdfBytes, File.ReadAllBytes(Path.Combine(m_Folder, "Drive", "Scans", "scan.pdf")));
         }
 
         [Fact]

@@ -34,7 +34,8 @@ namespace PrintScanHub.Controller.PullScan
         private DateTime? m_TimeCloudConnected = null;
         private SaveTo m_KeepSaveToData = null;
         /// <summary>
-        /// These are static and shared by every SaveCtrl. Dispose disposes this shared source.
+        /// These are static and shared by every SaveCtrl. Dispose disposes this shared source
+        /// unless a save is running; each save starts with a new one.
         /// </summary>
         public static CancellationTokenSource SaveTokenSource = new CancellationTokenSource();
         public static bool IsSaving = false;
@@ -467,7 +468,7 @@ namespace PrintScanHub.Controller.PullScan
         {
             if (disposing)
             {
-                if (SaveTokenSource != null)
+                if (SaveTokenSource != null && !IsSaving)
                 {
                     SaveTokenSource.Dispose();
                 }
