@@ -111,6 +111,8 @@ namespace PrintScanHub.Tests
             AuthResult result = await SignIn();
             Assert.Equal(Enum.LIEA_LOGIN_ERROR_CODE.SUCCESS, result.ValidateAccessToken());
             Assert.Equal(Enum.LIEA_LOGIN_ERROR_CODE.OTHER_ERROR, new AuthResult("{\"error\":\"access_denied\"}").ValidateAccessToken());
+            // A token reply without a refresh token gives no tokens.
+            Assert.Null(new AuthResult("{\"access_token\":\"a\"}").GetToken());
 
             CloudAccess cloudAccess = new CloudAccess(new LeiaAccess());
             CloudContext.Current.Settings.BaseClouldPath = m_Host.BaseUrl;

@@ -25,10 +25,11 @@ namespace PrintScanHub.Controller.CloudAccess
             resultString = deserializeJson(OAuthUrl);
             if (resultString != null)
             {
-                // The dictionary indexer throws KeyNotFoundException if either token key is
-                // absent, so a response without both keys does not reach the null return.
-                string accessToken = resultString[Constants.AUTHORIZATION_JSON_ACCESSTOKEN];
-                string refreshToken = resultString[Constants.AUTHORIZATION_JSON_REFRESHTOKEN];
+                // An absent token key reads as null, so a response without both keys returns null.
+                string accessToken;
+                string refreshToken;
+                resultString.TryGetValue(Constants.AUTHORIZATION_JSON_ACCESSTOKEN, out accessToken);
+                resultString.TryGetValue(Constants.AUTHORIZATION_JSON_REFRESHTOKEN, out refreshToken);
                 // Both tokens must be non-empty; a response with only an access token yields null,
                 // which callers treat as a failed refresh.
                 if (!String.IsNullOrEmpty(accessToken) && !String.IsNullOrEmpty(refreshToken))
