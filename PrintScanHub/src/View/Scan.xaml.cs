@@ -75,11 +75,13 @@ namespace PrintScanHub.View
 
             try
             {
-                // Only the first entry for the current device keeps this page as its backup; with
-                // no match nothing is saved and the page is not resumable.
+                // Only the first entry for the current device (a USB one by its scanner ID, as the
+                // action page looks it up) keeps this page as its backup; with no match nothing is
+                // saved and the page is not resumable.
                 foreach (StoreScanData storeScanData in scanDataOriginal.ListStoreScanData)
                 {
-                    if (storeScanData.PhysicalDeviceID.Equals(Device.m_CurrentDevice.PhysicalDeviceID))
+                    if (storeScanData.PhysicalDeviceID.Equals(Device.m_CurrentDevice.PhysicalDeviceID)
+                        && (!storeScanData.IsScanUSBType || storeScanData.CurrentScanSettings.ScannerID.Equals(Device.m_CurrentDevice.DeviceId)))
                     {
                         storeScanData.PageScanBackup = this;
                         break;

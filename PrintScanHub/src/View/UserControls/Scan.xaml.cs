@@ -328,9 +328,10 @@ namespace PrintScanHub.View.UserControls
 
         private void CreateListPage()
 		{
-            // One StoreScanData per physical device in ScanDataOriginal. It is created only when
-            // none exists for this device yet.
-            var listRecord = scanDataOriginal.ListStoreScanData.Where(item => item.PhysicalDeviceID.Equals(m_PhysicalDeviceID));
+            // One StoreScanData per physical device (per scanner for USB devices, which have no
+            // physical device ID) in ScanDataOriginal. It is created only when none exists yet.
+            var listRecord = scanDataOriginal.ListStoreScanData.Where(item => item.PhysicalDeviceID.Equals(m_PhysicalDeviceID)
+                && (!item.IsScanUSBType || item.CurrentScanSettings.ScannerID.Equals(m_DeviceID)));
             if (listRecord == null || listRecord.Count() == 0)
             {
                 StoreScanData tmpScanPageCtrl = new StoreScanData();
